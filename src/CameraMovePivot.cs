@@ -10,7 +10,7 @@ public class CameraMovePivot : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		if (VBRGlobal.oPlatform != default(VBRGlobal.PLATFORM)) {
+		if (VBRGlobal.oPlatform != default(VBRGlobal.Platform)) {
 			// With no selection and no running ball this stays zero, so the camera drifts to the
 			// world origin.
 			Vector3 v3Position = Vector3.zero;

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -164,7 +163,7 @@ public class PlayerControl : MonoBehaviour
 
     void Start()
     {
-        if (VBRGlobal.oPlatform == PlayerPlatform.Mobile)
+        if (VBRGlobal.oPlatform == VBRGlobal.Platform.MOBILE)
         {
             Swapcontrolmethods.SwapControlsButtons(0);
         }

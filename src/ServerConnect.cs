@@ -5,6 +5,7 @@ using System.Text;
 
 public class ServerConnect : MonoBehaviour
 {
+    public string sServerAddress = "https://apps.server.example";
     public string sSessionID = string.Empty;
     public string sSessionName = string.Empty;
 
@@ -19,7 +20,7 @@ public class ServerConnect : MonoBehaviour
     public void Create(PlayerControl.SavedRun oSave)
     {
         sCreateResponse = string.Empty;
-        string uri = "https://apps.server.example/data/entity/node";
+        string uri = sServerAddress + "/data/entity/node";
 
         WWWForm form = new WWWForm();
         var headers = form.headers;
@@ -100,7 +101,7 @@ public class ServerConnect : MonoBehaviour
         sLoadResponse = string.Empty;
         sLoadResponseFull = string.Empty;
 
-        string uri = "https://apps.server.example/data/node/" + a_sDecodedInputCode + "?_format=json";
+        string uri = sServerAddress + "/data/node/" + a_sDecodedInputCode + "?_format=json";
 
         WWW www = new WWW(uri);
         StartCoroutine(WaitForRequestLoad(www));
@@ -133,7 +134,7 @@ public class ServerConnect : MonoBehaviour
     {
         sDeleteResponse = string.Empty;
 
-        string uri = "https://apps.server.example/data/node/" + VBRGlobal.DecodeServerCode(a_sInputCode);
+        string uri = sServerAddress + "/data/node/" + VBRGlobal.DecodeServerCode(a_sInputCode);
         print(uri);
         WWWForm form = new WWWForm();
         var headers = form.headers;
