@@ -211,7 +211,7 @@ public class Host : IDisposable
 	static string Show(GameObject o, int iDepth, bool bTop)
 	{
 		StringBuilder s = new StringBuilder(new string(' ', iDepth * 2) + o.name);
-		if (bTop) s.Append(o.activeInHierarchy ? " active at " : " inactive at ").Append(V(o.transform.position));
+		if (bTop) s.Append(o.activeInHierarchy ? " active at " : " inactive at ").Append(V(o.transform.position)).Append(" turned ").Append(V(o.transform.eulerAngles));
 		var oState = new List<string>();
 		foreach (Component c in o.GetComponents<Component>())
 		{
@@ -241,7 +241,7 @@ public class Host : IDisposable
 
 	static string Fields(GameObject o, string sComponent)
 	{
-		Component c = o.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == sComponent) ?? throw new ArgumentException(o.name + " has no " + sComponent);
+		Component c = o.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == sComponent || x.GetType().BaseType.Name == sComponent) ?? throw new ArgumentException(o.name + " has no " + sComponent);
 		StringBuilder s = new StringBuilder();
 		for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 		{

@@ -40,8 +40,9 @@ public class SnappingUnits : MonoBehaviour
 		oIntersectionTriggerScript.oCollidingObjects.RemoveAll(t => !t);
 		_intersecting = oIntersectionTriggerScript.oCollidingObjects.Count;
 
+		// The selected piece is coloured by PieceControl.
 		PieceMaterialStorage oMaterials = GetComponent<PieceMaterialStorage>();
-		if (oMaterials)
+		if (oMaterials && oPlayerControl.oPieceControl.GetCurrentSelection() != transform)
 		{
 			GetComponent<Renderer>().material = IsIntersecting() ? oMaterials.Intersecting : oMaterials.Default;
 		}
@@ -82,6 +83,11 @@ public class SnappingUnits : MonoBehaviour
 
 	public void SnapToGrid()
 	{
+		// While the joystick moves the piece its plane is shown, and the piece snaps on release.
+		if (oColliderPlane && oColliderPlane.activeSelf)
+		{
+			return;
+		}
 		oGrid.AlignPos(transform);
 		KeepInGridBounds();
 	}
