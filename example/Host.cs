@@ -101,7 +101,7 @@ public class Host : IDisposable
 			{
 				var oTouches = new List<Touch>();
 				for (int i = 1; i + 3 < a.Count; i += 4)
-					oTouches.Add(new Touch { fingerId = oTouches.Count, position = new Vector2(F(a[i]), F(a[i + 1])), deltaPosition = new Vector2(F(a[i + 2]), F(a[i + 3])), phase = TouchPhase.Moved });
+					oTouches.Add(new Touch { position = new Vector2(F(a[i]), F(a[i + 1])), deltaPosition = new Vector2(F(a[i + 2]), F(a[i + 3])) });
 				Input.SetTouches(oTouches.ToArray());
 				return string.Empty;
 			}

@@ -192,6 +192,7 @@ static class Scenes
 		b.tTransform = o.transform;
 		b.oCollisionPrefab = oEffect;
 		GameObject oCamera = Go("BallCamera", o.transform, false);
+		oCamera.tag = "MainCamera";
 		Add<Camera>(oCamera);
 		b.tThisCamera = oCamera.transform;
 		Engine.MakeAsset(o);
@@ -404,7 +405,7 @@ static class Scenes
 		oTin.tag = "Goal";
 		Add<MeshCollider>(oTin);
 		GameObject oKiller = Go("BallKiller", null, true, 0, -12, 0);
-		Add<BoxCollider>(oKiller).isTrigger = true;
+		Add<BoxCollider>(oKiller);
 		Add<DestroyBall>(oKiller);
 		foreach (string s in new[] { "GuideLineX", "GuideLineY", "GuideLineZ" }) Add<LineRenderer>(Go(s)).SetVertexCount(2);
 		Sounds();
@@ -634,7 +635,7 @@ static class Scenes
 		Add<LineRenderer>(oGuide);
 		Add<BallDropGuide>(oGuide);
 		GameObject oBounds = Go("RLBounds", null, true, 0, -40, 0);
-		Add<BoxCollider>(oBounds).isTrigger = true;
+		Add<BoxCollider>(oBounds);
 		Add<RLBallBounds>(oBounds);
 
 		GameObject oGridPrefab = Go("RunGrid");

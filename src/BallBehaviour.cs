@@ -86,7 +86,8 @@ public class BallBehaviour : MonoBehaviour
 				oCurrentRoll.oAudio.pitch = GetSoundPitch();
 			}
 
-			if( oThisRigidbody.velocity.magnitude > 
+			// The stored top speed is in centimetres, as its setter scales it.
+			if( oThisRigidbody.velocity.magnitude * VBRGlobal.iOneUnitEqualsXCMs > 
 				oMetrics.fHighestSpeed )
 			{
 				oMetrics.fHighestSpeed = oThisRigidbody.velocity.magnitude;

@@ -233,6 +233,8 @@ public class BallControl : MonoBehaviour
         if (oCurrentBallBehaviour.oCameraType == VBRGlobal.CameraType.Regular)
         {
             oCurrentBallBehaviour.oCameraType = VBRGlobal.CameraType.ThirdPerson;
+            oCurrentBallBehaviour.tThisCamera.gameObject.SetActive(true);
+            oMainCamera.gameObject.SetActive(false);
         }
         else if (oCurrentBallBehaviour.oCameraType == VBRGlobal.CameraType.ThirdPerson)
         {
@@ -319,7 +321,8 @@ public class BallControl : MonoBehaviour
         oStartEndRunText.transform.parent.gameObject.SetActive(true);
         oGraphSliderLine.gameObject.SetActive(false);
         oPlayerControl.bRunComplete = false;
-        for (int i = 0; i < oNewAchievements.Count; i++)
+        // Only the shown ones are copies; the rest are still the achievement panel's own rows.
+        for (int i = 0; i < oNewAchievements.Count && i <= iAchievementIndex; i++)
             Destroy(oNewAchievements[i]);
         oNewAchievements.Clear();
         ScorePanel.SetActive(false);

@@ -159,6 +159,8 @@ public class RLBallControl : MonoBehaviour
         if(oCurrentBallBehaviour.oCameraType == VBRGlobal.CameraType.Regular)
         {
             oCurrentBallBehaviour.oCameraType = VBRGlobal.CameraType.ThirdPerson;
+            oCurrentBallBehaviour.tThisCamera.gameObject.SetActive(true);
+            oMainCamera.gameObject.SetActive(false);
         }
         else if(oCurrentBallBehaviour.oCameraType == VBRGlobal.CameraType.ThirdPerson)
         {

@@ -61,11 +61,6 @@ public static class VBRGlobal
 	/// </summary>
 	public static string EncodeServerCode(int a_iNodeId)
 	{
-		if (a_iNodeId < 0)
-		{
-			return "Error";
-		}
-
 		string sCode = string.Empty;
 		do
 		{

@@ -35,7 +35,6 @@ namespace UnityEngine
 		public override string ToString() => name;
 
 		public static void Destroy(Object o) { if (o) Engine.Destroy(o); }
-		public static void Destroy(Object o, float t) => Destroy(o);
 		public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Engine.Instantiate(original, position, rotation);
 	}
@@ -48,7 +47,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -94,11 +92,6 @@ namespace UnityEngine
 			foreach (Component c in oComponents) if (!c.bDestroyed && c is T t) return t;
 			return null;
 		}
-		public Component GetComponent(Type t)
-		{
-			foreach (Component c in oComponents) if (!c.bDestroyed && t.IsInstanceOfType(c)) return c;
-			return null;
-		}
 		public T GetComponentInChildren<T>() where T : class
 		{
 			if (!activeInHierarchy) return null;
@@ -129,8 +122,6 @@ namespace UnityEngine
 		public GameObject gameObject => oGameObject;
 		public Transform transform => oGameObject.transform;
 		public override string name { get => oGameObject.name; set => oGameObject.name = value; }
-		public string tag { get => oGameObject.tag; set => oGameObject.tag = value; }
-		public bool CompareTag(string t) => oGameObject.tag == t;
 		public T GetComponent<T>() where T : class => oGameObject.GetComponent<T>();
 		public T GetComponentInChildren<T>() where T : class => oGameObject.GetComponentInChildren<T>();
 
@@ -141,7 +132,6 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		public bool enabled = true;
-		public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -217,8 +207,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 TransformDirection(Vector3 v) => rotation * v;
-		public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
-		public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
 
 		public void Rotate(Vector3 eulers, Space relativeTo)
 		{
@@ -252,7 +240,6 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string name) => Find(name);
-		public Transform root => tParent == null ? this : tParent.root;
 
 		public IEnumerator GetEnumerator() => new List<Transform>(oChildren).GetEnumerator();
 	}

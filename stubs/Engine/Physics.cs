@@ -33,8 +33,6 @@ namespace UnityEngine
 	{
 		public Vector3 velocity;
 		public RigidbodyConstraints constraints;
-		public bool useGravity = true;
-		public bool isKinematic;
 		internal bool bSleeping;
 
 		public bool IsSleeping() => bSleeping;
@@ -43,8 +41,8 @@ namespace UnityEngine
 
 		internal void Step(float dt)
 		{
-			if (bSleeping || isKinematic) return;
-			if (useGravity) velocity += Physics.gravity * dt;
+			if (bSleeping) return;
+			velocity += Physics.gravity * dt;
 			if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0;
 			if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0;
 			if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0;
@@ -57,14 +55,12 @@ namespace UnityEngine
 		public float bounciness;
 		public float staticFriction = 0.6f;
 		public float dynamicFriction = 0.6f;
-		public PhysicMaterial() { }
 		public PhysicMaterial(string name) { this.name = name; }
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 		public PhysicMaterial sharedMaterial;
 		PhysicMaterial oInstance;
 
@@ -104,8 +100,6 @@ namespace UnityEngine
 			contacts = new[] { new ContactPoint { point = point } };
 		}
 		public GameObject gameObject { get; }
-		public Transform transform => gameObject.transform;
-		public Collider collider => gameObject.GetComponent<Collider>();
 		public ContactPoint[] contacts { get; }
 	}
 }

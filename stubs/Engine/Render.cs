@@ -14,9 +14,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Shader shader = new Shader();
-		public Color color = Color.white;
 		public Material(string contents) { name = "Material"; }
-		public Material(Material source) { name = source.name; color = source.color; }
 		public bool SetPass(int pass) => true;
 	}
 
@@ -44,7 +42,6 @@ namespace UnityEngine
 	{
 		public bool isPlaying;
 		public void Play() => isPlaying = true;
-		public void Stop() => isPlaying = false;
 	}
 
 	public class Camera : Behaviour
@@ -83,8 +80,7 @@ namespace UnityEngine
 	public class RenderTexture : Object
 	{
 		public static RenderTexture active;
-		public int width, height;
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+		public RenderTexture(int width, int height, int depth) { }
 	}
 
 	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
@@ -204,17 +200,17 @@ namespace UnityEngine
 		public bool loop;
 		public float volume = 1;
 		public float pitch = 1;
-		public float time;
+		float fTime;
 		public bool isPlaying { get; private set; }
 
-		public void Play() { isPlaying = clip != null; time = 0; }
+		public void Play() { isPlaying = clip != null; fTime = 0; }
 		public void Stop() => isPlaying = false;
 
 		internal void Advance(float dt)
 		{
 			if (!isPlaying) return;
-			time += dt * Math.Abs(pitch);
-			if (!loop && time >= clip.length) isPlaying = false;
+			fTime += dt * Math.Abs(pitch);
+			if (!loop && fTime >= clip.length) isPlaying = false;
 		}
 
 		internal override void OnCloned() => isPlaying = false;

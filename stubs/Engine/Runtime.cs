@@ -13,9 +13,6 @@ namespace UnityEngine
 		public static float deltaTime => 0.02f;
 		public static float fixedDeltaTime => 0.02f;
 		public static float unscaledDeltaTime => 0.02f;
-		public static float time { get; private set; }
-		public static int frameCount { get; private set; }
-		internal static void Advance() { time += deltaTime; frameCount++; }
 	}
 
 	public class AsyncOperation
@@ -83,14 +80,11 @@ namespace UnityEngine
 	}
 
 	public enum KeyCode { None, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Mouse0 = 323 }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
-		public TouchPhase phase;
 	}
 
 	/// <summary>Input state; the host sets it for the next frame through the Set methods.</summary>
@@ -110,9 +104,7 @@ namespace UnityEngine
 
 		static string Name(KeyCode k) => k.ToString().ToLowerInvariant();
 		public static bool GetKey(string name) => oHeld.Contains(name.ToLowerInvariant());
-		public static bool GetKey(KeyCode key) => GetKey(Name(key));
 		public static bool GetKeyDown(KeyCode key) => oDown.Contains(Name(key));
-		public static bool GetKeyDown(string name) => oDown.Contains(name.ToLowerInvariant());
 		public static bool GetMouseButton(int button) => button == 0 && bMouse;
 		public static bool GetMouseButtonDown(int button) => button == 0 && bMouseDown;
 
