@@ -87,7 +87,7 @@ public class RuleTests
 		File.WriteAllLines(Path.Combine(p.sData, "settings.vbr"), a);
 		p.Restart();
 		Assert.Equal(new[] { "22", "Unknown", "", "False", "1" }, p.Lines("settings.vbr"));
-		Assert.Empty(p.Lines("saves.vbr").Where(s => s != ""));
+		Assert.DoesNotContain(p.Lines("saves.vbr"), s => s != "");
 		Assert.Contains("Continue: button (disabled)", p.Do("show MainMenu"));
 	}
 

@@ -45,7 +45,6 @@ namespace UnityEngine
 		internal bool bActive = true;
 		internal bool bAsset;
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject(string name, params Type[] components)
 		{

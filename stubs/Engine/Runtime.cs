@@ -79,7 +79,7 @@ namespace UnityEngine
 		public static void Save() => File.WriteAllText(sPath ?? Path.Combine(Application.persistentDataPath, "playerprefs.json"), JsonSerializer.Serialize(Keys));
 	}
 
-	public enum KeyCode { None, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Mouse0 = 323 }
+	public enum KeyCode { None, Escape = 27 }
 
 	public struct Touch
 	{
