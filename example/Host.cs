@@ -64,7 +64,6 @@ public class Host : IDisposable
 			{
 				InputField f = Widget<InputField>(a[1]);
 				f.text = string.Join(" ", a.Skip(2));
-				f.onValueChanged.Invoke(f.text);
 				f.onEndEdit.Invoke(f.text);
 				Frames(1);
 				return string.Empty;

@@ -163,7 +163,7 @@ static class Scenes
 			}
 			oGuide.Guidecube = oGuide.oGuideCubeVariants[0];
 			// Moving pieces by gizmo belongs to the builder only.
-			if (bBuilder) Add<TransformGizmos>(o).TransformationOption = true;
+			if (bBuilder) Add<TransformGizmos>(o);
 			Go("Out", o.transform, true, p.vOut.x, p.vOut.y, p.vOut.z);
 			if (p.sName == "WaterWheel" || p.sName == "SpinningSpool")
 			{
@@ -248,8 +248,6 @@ static class Scenes
 		ExternalFiles oFiles = Add<ExternalFiles>(oControl);
 		ServerConnect oServer = Add<ServerConnect>(oControl);
 		if (sServerAddress != null) oServer.sServerAddress = sServerAddress;
-		Achievements oAchievements = Add<Achievements>(oControl);
-		oAchievements.oExternalFiles = oFiles;
 
 		Transform tCanvas = Go("Canvas").transform;
 		Notify oNotify = Notification(tCanvas);
@@ -279,6 +277,9 @@ static class Scenes
 
 		GameObject oSettings = Go("SettingsPanel", tCanvas, false);
 		GameObject oAchievementsPanel = Go("AchievementsPanel", tCanvas, false);
+		// On the panel, its Escape handler acts only while the panel shows.
+		Achievements oAchievements = Add<Achievements>(oAchievementsPanel);
+		oAchievements.oExternalFiles = oFiles;
 		UI_MenuPanel oSettingsBack = Add<UI_MenuPanel>(oSettings);
 		oSettingsBack.oldPanel = oMenu;
 		oSettingsBack.newPanel = oSettings;
@@ -572,7 +573,9 @@ static class Scenes
 		foreach (string s in new[] { "SpeedMarker", "DistanceMarker", "AirtimeMarker", "PiecesMarker" }) oMarker.oMarkers.Add(Go(s, oMarker.transform, false));
 		oBall.oGraphMarker = oMarker;
 		oBall.oGraphSliderLine = Rect("GraphSliderLine", oBall.oVelocityTimeGraph.transform, 2, 100);
-		oBall.oRunSlider = Scroll("RunSlider", tCanvas);
+		// The run slider sits on the end panel, which shows during the run: closing the panel hides it.
+		GameObject oEnd = Go("EndOfRunMessage", tCanvas, false);
+		oBall.oRunSlider = Scroll("RunSlider", oEnd.transform);
 		oBall.oRunSlider.onValueChanged.AddPersistentListener(oBall, "RunSliderChange");
 		oBall.oRunSliderBackgroundImage = Add<Image>(Go("RunSliderBackground", oBall.oRunSlider.transform));
 		oBall.oSwitchCamera = Btn("SwitchCamera", tCanvas, oBall, "SwitchCameraButton");
@@ -581,7 +584,6 @@ static class Scenes
 		oBall.oAchvBackgrnd = Sprite.Create(new Texture2D(2, 2), new UnityEngine.Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
 		oBall.oStatic = RigidbodyConstraints.FreezeAll;
 
-		GameObject oEnd = Go("EndOfRunMessage", tCanvas, false);
 		DisplayMetrics oDisplay = Add<DisplayMetrics>(oEnd);
 		oDisplay.oMetrics = oMetrics;
 		oDisplay.BallControlObject = oControl;
@@ -692,7 +694,9 @@ static class Scenes
 		oDisplay.AverageSpeedText = Label("AverageSpeed", oEnd.transform);
 		Btn("Restart", oEnd.transform, oLoad, "Restart");
 		Btn("Close", oEnd.transform, oLoad, "CloseRunButton");
-		Btn("CloseEndRun", oEnd.transform, oBall, "EndRunScreenHidden");
+		Button oCloseEnd = Btn("CloseEndRun", oEnd.transform, oBall, "EndRunScreenHidden");
+		oCloseEnd.onClick.AddPersistentListener(oEnd, "SetActive", false);
+		oCloseEnd.onClick.AddPersistentListener(oBall.oRunSlider.gameObject, "SetActive", false);
 		oBall.oEndOfRunMessage = oEnd;
 	}
 }

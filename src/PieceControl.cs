@@ -219,6 +219,7 @@ public class PieceControl : MonoBehaviour
 		if (tCurrentSelection) 
 		{
 			oCurrentSelectionSnappingUnits.HideColliderPlane ();
+			tCurrentSelection.GetComponent<TransformGizmos> ().TurnOffGizmos ();
 
 		//put the current selection in its correct color state	
 		if(tCurrentSelection.gameObject.GetComponent<SnappingUnits>()._intersecting > 0)
@@ -250,6 +251,7 @@ public class PieceControl : MonoBehaviour
 		// PieceMaterialStorage, Renderer and MeshCollider. The names SpinningSpool and WaterWheel
 		// also need WaterWheelBehaviour.
 		oCurrentSelectionSnappingUnits = tCurrentSelection.GetComponent<SnappingUnits> ();
+		tCurrentSelection.GetComponent<TransformGizmos> ().TurnOnTransformationOptionGizmo ();
 
 
 		oHideWhenNoSelected.SetActive (true);

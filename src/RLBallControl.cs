@@ -178,10 +178,10 @@ public class RLBallControl : MonoBehaviour
 
     public void NextRun()
     {
+        iAggPieces += oCurrentBallBehaviour.sPiecesTouched.Count;
+        dAggDistance += oCurrentBallBehaviour.dDistanceTravelled;
         if(oLoadRun.iCurrentRun < oLoadRun.vNewRuns.Count - 1)
         {
-            iAggPieces += oCurrentBallBehaviour.sPiecesTouched.Count;
-            dAggDistance += oCurrentBallBehaviour.dDistanceTravelled;
             if(oCurrentBallBehaviour)
             {
                 oKeepingTrackOfCameraTypeBetweenRuns = oCurrentBallBehaviour.oCameraType;

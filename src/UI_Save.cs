@@ -86,6 +86,8 @@ public class UI_Save : MonoBehaviour
 	/// </summary>
 	public void MegaRunOverlay(bool a_bOn)
 	{
+		// A selected row leaves the run linker's list with its select controls.
+		if (oDeselectButton.activeSelf) oMyRunsMenu.DeselectSave(this);
 		oRegularButtons.SetActive(!a_bOn);
 		oSelectButton.SetActive(a_bOn);
 		oDeselectButton.SetActive(false);

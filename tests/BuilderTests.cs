@@ -53,11 +53,13 @@ public class BuilderTests
 	public void GizmoDragMovesTheSelectedPieceOnTheGrid()
 	{
 		using Play p = Play.Builder();
-		p.Do("click ControlObject BuyPiece Straight_1X1", "frames 300");
-		Vector3 v = p.Pos("Straight_1X1");
-		p.Do("mouse 1060 640 down", "frames 1", "mouse 1260 640", "frames 1", "mouse 1260 640 up", "frames 1");
-		Vector3 vMoved = p.Pos("Straight_1X1");
-		Assert.True(vMoved.x > v.x, v + " -> " + vMoved);
+		p.Do("click ControlObject BuyPiece Straight_1X1", "click ControlObject BuyPiece Straight_1X1", "frames 300");
+		Vector3 v = p.Pos("Straight_1X1#2"), vOther = p.Pos("Straight_1X1");
+		// The unselected neighbour's handle is under the pointer too.
+		p.Do("mouse 1000 700 down", "frames 1", "mouse 1000 550", "frames 1", "mouse 1000 550 up", "frames 1");
+		Vector3 vMoved = p.Pos("Straight_1X1#2");
+		Assert.True(vMoved.z < v.z, v + " -> " + vMoved);
+		Assert.Equal(vOther, p.Pos("Straight_1X1"));
 		Assert.True(OnGrid(vMoved), vMoved.ToString());
 		Assert.Contains($"Straight_1X1{{V}}{vMoved.x}{{V}}{vMoved.y}{{V}}", p.Save());
 	}
@@ -294,7 +296,8 @@ public class BuilderTests
 		s = p.Do("show EndOfRunMessage");
 		Assert.Contains("RunStats", s);
 		Assert.DoesNotContain("MomentStats", s);
-		p.Do("click EndOfRunMessage HideGUI");
+		p.Do("click EndOfRunMessage ShowTrackButton", "click EndOfRunMessage HideGUI");
+		Assert.StartsWith("RunSlider inactive", p.Do("show RunSlider"));
 		Assert.StartsWith("EndOfRunMessage inactive", p.Do("show EndOfRunMessage"));
 		Assert.StartsWith("HideDuringRun active", p.Do("show HideDuringRun"));
 		Assert.StartsWith("StartRunButton active", p.Do("show StartRunButton"));

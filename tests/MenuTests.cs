@@ -51,6 +51,7 @@ public class MenuTests
 			p.Do("click MainMenu " + sOpen, "key Escape");
 			Assert.StartsWith(sPanel + " inactive", p.Do("show " + sPanel));
 			Assert.StartsWith("MainMenu active", p.Do("show MainMenu"));
+			Assert.StartsWith("SettingsPanel inactive", p.Do("show SettingsPanel"));
 		}
 	}
 

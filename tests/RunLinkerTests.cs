@@ -39,6 +39,7 @@ public class RunLinkerTests
 		Vector3 vTin = p.Pos("Tin"), vBall = p.Pos("Ball(Clone)");
 		Assert.Equal(new Vector2(vTin.x, vTin.z), new Vector2(vBall.x, vBall.z));
 		Assert.Contains("enabled = False", p.Do("show Tin MeshCollider"));
+		p.Do("hit \"Ball(Clone)\" Tin", "frames 60");
 		Assert.StartsWith("EndOfRunMessage inactive", p.Do("show EndOfRunMessage"));
 		p.Do("enter \"Ball(Clone)\" RLBounds", "frames 1");
 		Assert.StartsWith("EndOfRunMessage active", p.Do("show EndOfRunMessage"));
@@ -50,7 +51,10 @@ public class RunLinkerTests
 		using Play p = Linker("Run A", "Run B");
 		Vector3 vStart = p.Pos("Ball(Clone)");
 		Assert.Contains("not interactable", p.oHost.Run("value RunSlider 0"));
-		p.Do("frames 30", "enter \"Ball(Clone)\" RLBounds", "frames 1", "enter \"Ball(Clone)\" RLBounds", "frames 1");
+		p.Do("frames 30", "enter \"Ball(Clone)\" RLBounds", "frames 30");
+		float fDistance = p.Number("Distance");
+		p.Do("enter \"Ball(Clone)\" RLBounds", "frames 1");
+		Assert.True(p.Number("Distance") >= fDistance, "the last run's distance counts");
 		Assert.True(p.Number("MaxSpeed") > 0 && p.Number("AverageSpeed") > 0);
 		Assert.Contains("pointValues = [{ x: 0.02, y: 0 }, {", p.Do("show Series WMG_Series"));
 		Assert.Contains("playing", p.Do("show Success"));
@@ -59,6 +63,9 @@ public class RunLinkerTests
 		p.Do("value RunSlider 0");
 		Play.AssertNear(vStart, p.Pos("Ball(Clone)"));
 		Assert.Equal("0.02", p.Text("Time"));
+		p.Do("click ControlObject EndRunScreenHidden");
+		Assert.StartsWith("EndOfRunMessage inactive", p.Do("show EndOfRunMessage"));
+		Assert.StartsWith("RunSlider inactive", p.Do("show RunSlider"));
 	}
 
 	[Fact]

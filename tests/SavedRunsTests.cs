@@ -102,7 +102,7 @@ public class SavedRunsTests
 			p.Do("click Notify FinishLoading");
 		}
 		Assert.Single(p.Lines("saves.vbr"));
-		p.Do("click MyRunsPanel InputCodeButton", "text CodeField");
+		p.Do("click MyRunsPanel InputCodeButton");
 		Assert.Contains("Confirm: button (disabled)", p.Do("show InputCodePanel"));
 	}
 
@@ -131,7 +131,9 @@ public class SavedRunsTests
 		Assert.DoesNotContain("disabled", p.Do("show RunLinker"));
 		p.Do("click \"SaveRow(Clone)#2\" DeselectButton");
 		Assert.Contains("button (disabled)", p.Do("show RunLinker"));
-		p.Do("click \"SaveRow(Clone)#2\" SelectButton", "click MyRunsPanel RunLinkerButton", "frames 1");
+		p.Do("click \"SaveRow(Clone)#2\" SelectButton", "click MyRunsPanel MegaRunOverlay False", "click MyRunsPanel MegaRunOverlay True");
+		Assert.Contains("button (disabled)", p.Do("show RunLinker"));
+		p.Do("click \"SaveRow(Clone)\" SelectButton", "click \"SaveRow(Clone)#2\" SelectButton", "click MyRunsPanel RunLinkerButton", "frames 1");
 		Assert.Equal("Run A by Unknown", p.Text("RunName"));
 		Assert.Equal(2, p.Do("find RunGrid").Split('\n', StringSplitOptions.RemoveEmptyEntries).Length);
 	}

@@ -39,8 +39,14 @@ namespace UnityEngine.UI
 
 	public class InputField : Selectable
 	{
-		public string text = string.Empty;
 		public UnityEvent onValueChanged = new UnityEvent();
+		string sText = string.Empty;
+		// As in the engine, a script that changes the text is reported to onValueChanged.
+		public string text
+		{
+			get => sText;
+			set { if (sText == value) return; sText = value; onValueChanged.Invoke(value); }
+		}
 		public UnityEvent onEndEdit = new UnityEvent();
 	}
 
