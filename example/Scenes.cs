@@ -352,8 +352,9 @@ static class Scenes
 		oLoadSaves.oExternalFile = oFiles;
 		oLoadSaves.oNotification = oNotify;
 		oLoadSaves.oRunsScrollablePanel = Rect("RunsScrollablePanel", oRuns.transform, 800, 600);
-		oLoadSaves.ScrollPanel = oLoadSaves.oRunsScrollablePanel.gameObject;
-		oLoadSaves.tSaveHolder = Go("SaveHolder", oLoadSaves.oRunsScrollablePanel).transform;
+		// The holder is the scrolled content, sized to its rows beyond the panel's own height.
+		oLoadSaves.tSaveHolder = Rect("SaveHolder", oLoadSaves.oRunsScrollablePanel, 800, 600);
+		oLoadSaves.ScrollPanel = oLoadSaves.tSaveHolder.gameObject;
 		oLoadSaves.Guide = Rect("Guide", oRuns.transform, 10, 10);
 		Scroll("RunsScrollbar", oRuns.transform).gameObject.AddComponent<SliderMoveToTop>();
 

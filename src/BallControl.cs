@@ -258,7 +258,7 @@ public class BallControl : MonoBehaviour
         oMainCamera.gameObject.SetActive(true);
         CreateMoment();
         oCurrentBallBehaviour.oThisRigidbody.constraints = oStatic;
-        fMomentTimer = 10;
+        fMomentTimer = 1;
         oSwitchCamera.gameObject.SetActive(false);
         oSaveRunButton.gameObject.SetActive(true);
         oGraphSliderLine.gameObject.SetActive(true);

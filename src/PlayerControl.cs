@@ -270,11 +270,14 @@ public class PlayerControl : MonoBehaviour
 
     void DestroyAllPieces()
     {
-        for (int i = 0; i < tGrid.childCount; i++)
+        // Unparented as in DestroySelected: Destroy takes effect at the end of the frame, and Load
+        // must not select a piece that is going.
+        for (int i = tGrid.childCount - 1; i >= 0; i--)
         {
             if (tGrid.GetChild(i).name != "HorizontalPlane" && tGrid.GetChild(i).name != "Ball Spawner")
             {
                 Destroy(tGrid.GetChild(i).gameObject);
+                tGrid.GetChild(i).parent = null;
             }
         }
     }
@@ -285,7 +288,7 @@ public class PlayerControl : MonoBehaviour
         if (sCurrentRunSaves.Count > 1)
         {
             //Remove and load pervious save
-            sCurrentRunSaves.Remove(sCurrentRunSaves[sCurrentRunSaves.Count - 1]);
+            sCurrentRunSaves.RemoveAt(sCurrentRunSaves.Count - 1);
             oCurrentSavedRun.sSave = sCurrentRunSaves[sCurrentRunSaves.Count - 1];
 
             oExternalFiles.SaveCurrentRun(oCurrentSavedRun);

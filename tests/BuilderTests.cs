@@ -138,6 +138,12 @@ public class BuilderTests
 		using Play p = Play.Builder();
 		p.Do("click ControlObject BuyPiece Straight_1X1", "click ControlObject Rotate90", "click ControlObject Rotate90", "click ControlObject UndoButton");
 		Assert.Equal(45, p.Turn("Straight_1X1").y);
+		// A state met twice: undo still steps back one edit at a time.
+		p.Do("value GravitySlider 0.8", "value GravitySlider 0.5", "value GravitySlider 0.8", "value BounceSlider 0.9", "click ControlObject UndoButton", "click ControlObject UndoButton");
+		Assert.EndsWith("slider 0.5\n", p.Do("show GravitySlider"));
+		// Back to the empty run, no going piece stays selected.
+		p.Do("click ControlObject UndoButton", "click ControlObject UndoButton", "click ControlObject UndoButton");
+		Assert.StartsWith("SelectedPanel inactive", p.Do("show SelectedPanel"));
 	}
 
 	[Fact]
@@ -239,6 +245,11 @@ public class BuilderTests
 		p.Do("value RunSlider 1");
 		Play.AssertNear(new Vector3(1, -5, 1), p.Pos("Ball(Clone)"));
 		Assert.Equal("0.63", p.Text("Time"));
+		// The next run is sampled from its first step too.
+		p.Do("click EndOfRunMessage HideGUI");
+		p.RunIntoTin(30);
+		p.Do("value RunSlider 0");
+		Assert.Equal("0.01", p.Text("Time"));
 	}
 
 	[Fact]

@@ -49,6 +49,7 @@ public class SavedRunsTests
 		Assert.DoesNotContain("Run A", Rows(p));
 		Assert.Contains("Run B", Rows(p));
 		Assert.Single(p.Lines("saves.vbr"));
+		Assert.Contains("y: 730", p.Do("show SaveHolder RectTransform"));
 		p.Do("click MyRunsPanel ClearAllButton", "click MyRunsPanel NotSure");
 		Assert.Contains("Run B", Rows(p));
 		p.Do("click MyRunsPanel ClearAllButton");
