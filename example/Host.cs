@@ -21,7 +21,6 @@ public class Host : IDisposable
 
 	public Host(string sDataFolder, bool bWeb)
 	{
-		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Application.persistentDataPath = System.IO.Path.GetFullPath(sDataFolder);
 		Directory.CreateDirectory(Application.persistentDataPath);
 		VBRGlobal.bWebBuild = bWeb;
@@ -87,9 +86,9 @@ public class Host : IDisposable
 			case "key":
 			{
 				int n = a.Count > 2 ? int.Parse(a[2]) : 1;
-				Input.SetKey(a[1], true, true);
+				foreach (string k in a[1].Split('+')) Input.SetKey(k, true, true);
 				Frames(n);
-				Input.SetKey(a[1], false, false);
+				foreach (string k in a[1].Split('+')) Input.SetKey(k, false, false);
 				return string.Empty;
 			}
 			case "mouse":

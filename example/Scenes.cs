@@ -398,7 +398,6 @@ static class Scenes
 		Add<MeshCollider>(Go("HorizontalPlane", tGrid, true, 0, -5, 0));
 		GameObject oSpawner = Go("Ball Spawner", tGrid, true, 0, 4.5f, 0);
 		Add<SnappingUnits>(oSpawner);
-		Go("Out", oSpawner.transform, true, 0, -1, 0);
 		GameObject oDropGuide = Go("BallDropGuide", oSpawner.transform);
 		Add<LineRenderer>(oDropGuide);
 		Add<BallDropGuide>(oDropGuide);
@@ -483,6 +482,7 @@ static class Scenes
 		oStore.oPanel1 = oStorePanel;
 		oStore.oIconToRotate = Go("StoreIcon", oHide.transform);
 		oStore.percentage = 100;
+		oStore.DegreesToRotate = 45;
 		oStore.fLerpSpeed = 5;
 		Btn("StoreButton", oHide.transform, oStore, "Switch");
 		foreach (GameObject p in oPlayer.oPiecesPrefabs) Btn("Buy_" + p.name, oStorePanel.transform, oPlayer, "BuyPiece", p.name);

@@ -619,6 +619,7 @@ public class BallControl : MonoBehaviour
             // The clock starts at -0.01, so the first sample lands at about time 0 after one fixed
             // step.
             dCurrentTime = -.01;
+            fGoalTime = 1;
 
             // The current selection is saved here so it can be restored when the run ends.
             tKeepSelected = oPieceControl.GetCurrentSelection();

@@ -12,8 +12,9 @@ public class DestroySelf : MonoBehaviour {
 		tTransform = transform;
 		fInitialSeconds = fSeconds;
 		fInitial = tTransform.localScale.x;
-		// Rate per second for x and z; e.g. a start x of 2 over 4 seconds gives 0.25 per second.
-		fIncrement =  fInitial / fSeconds / 2;
+		// Rate per second for x and z that is back at the start size halfway; e.g. a start x of 2
+		// over 4 seconds gives 1 per second.
+		fIncrement =  fInitial / (fSeconds / 2);
 		// x and z start at zero, grow during the first half of fSeconds, then shrink until the
 		// object is destroyed.
 		tTransform.localScale = new Vector3(0, tTransform.localScale.y, 0);

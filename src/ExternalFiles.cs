@@ -318,7 +318,7 @@ public class ExternalFiles : MonoBehaviour {
 			}
 			bLeftHanded = bool.Parse(sAchievementsCompleteString[3]);
 
-			oSavedControls = VBRGlobal.Controls.JOYSTICKANDSWIPE;
+			oSavedControls = (VBRGlobal.Controls)int.Parse(sAchievementsCompleteString[4]);
 		}
 	}
 

@@ -157,11 +157,11 @@ public class LoadRun : MonoBehaviour
                 string[] sGlobalSettings = Regex.Split(a_sSave, VBRGlobal.sGlobalDiv);
 
                 //Create the tin goal at the end of the run
-                Vector3 vTinGoalPos = new Vector3(float.Parse(sGlobalSettings[3]), float.Parse(sGlobalSettings[4]), float.Parse(sGlobalSettings[5]));
+                Vector3 vTinGoalPos = new Vector3(VBRGlobal.ParseFloat(sGlobalSettings[3]), VBRGlobal.ParseFloat(sGlobalSettings[4]), VBRGlobal.ParseFloat(sGlobalSettings[5]));
                 tGridHolder.FindChild("Tin_Goal").position = vTinGoalPos;
 
                 //Create the ball dropper at the start of the run
-                Vector3 vBallDropPos = new Vector3(float.Parse(sGlobalSettings[0]), float.Parse(sGlobalSettings[1]), float.Parse(sGlobalSettings[2]));
+                Vector3 vBallDropPos = new Vector3(VBRGlobal.ParseFloat(sGlobalSettings[0]), VBRGlobal.ParseFloat(sGlobalSettings[1]), VBRGlobal.ParseFloat(sGlobalSettings[2]));
                 tGridHolder.FindChild("Ball Spawner").position = vBallDropPos;
 
                 //Split per piece
@@ -180,22 +180,22 @@ public class LoadRun : MonoBehaviour
                     oPiece.transform.parent = tGridHolder;
 
                     oPiece.transform.position = new Vector3(
-                        float.Parse(sProperties[1]),
-                        float.Parse(sProperties[2]),
-                        float.Parse(sProperties[3]));
+                        VBRGlobal.ParseFloat(sProperties[1]),
+                        VBRGlobal.ParseFloat(sProperties[2]),
+                        VBRGlobal.ParseFloat(sProperties[3]));
                     oPiece.transform.rotation = new Quaternion(
-                        float.Parse(sProperties[4]),
-                        float.Parse(sProperties[5]),
-                        float.Parse(sProperties[6]),
-                        float.Parse(sProperties[7]));
+                        VBRGlobal.ParseFloat(sProperties[4]),
+                        VBRGlobal.ParseFloat(sProperties[5]),
+                        VBRGlobal.ParseFloat(sProperties[6]),
+                        VBRGlobal.ParseFloat(sProperties[7]));
 
                     if (oPiece.GetComponent<VariationSwitcher>().Variations.Count > 1)
                         oPiece.GetComponent<VariationSwitcher>().SetVariation(int.Parse(sProperties[8]));
                     //Set Bounciness
-                    oPiece.GetComponent<MeshCollider>().material.bounciness = float.Parse(sProperties[9]);
+                    oPiece.GetComponent<MeshCollider>().material.bounciness = VBRGlobal.ParseFloat(sProperties[9]);
                     //Set Static and Dynamic Friction
-                    oPiece.GetComponent<MeshCollider>().material.staticFriction = float.Parse(sProperties[10]);
-                    oPiece.GetComponent<MeshCollider>().material.dynamicFriction = float.Parse(sProperties[10]);
+                    oPiece.GetComponent<MeshCollider>().material.staticFriction = VBRGlobal.ParseFloat(sProperties[10]);
+                    oPiece.GetComponent<MeshCollider>().material.dynamicFriction = VBRGlobal.ParseFloat(sProperties[10]);
                 }
 
                 if (vNewRuns.Count > 0)
@@ -204,8 +204,8 @@ public class LoadRun : MonoBehaviour
 
                     tGridHolder.position = vNewRuns[vNewRuns.Count - 1].oTinGoal.transform.position + vCurrentToLinkStart;
 
-                    vBallDropPos -= vCurrentToLinkStart;
-                    vTinGoalPos -= vCurrentToLinkStart;
+                    vBallDropPos += tGridHolder.position;
+                    vTinGoalPos += tGridHolder.position;
                 }
 
 
@@ -215,9 +215,9 @@ public class LoadRun : MonoBehaviour
                               vBallDropPos,
                               vTinGoalPos,
 
-                              float.Parse(sGlobalSettings[6]),
-                              float.Parse(sGlobalSettings[7]),
-                              float.Parse(sGlobalSettings[8]),
+                              VBRGlobal.ParseFloat(sGlobalSettings[6]),
+                              VBRGlobal.ParseFloat(sGlobalSettings[7]),
+                              VBRGlobal.ParseFloat(sGlobalSettings[8]),
                               a_sRunName));
 
             }

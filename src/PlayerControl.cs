@@ -4,6 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 public class PlayerControl : MonoBehaviour
@@ -209,7 +210,7 @@ public class PlayerControl : MonoBehaviour
             if (!oPieceControl.GetCurrentSelection().GetComponent<WaterWheelBehaviour>())
                 qRot = oPieceControl.GetCurrentSelection().transform.rotation;
         }
-        else if (tGrid.childCount > 1)
+        else if (tGrid.childCount > 2)
         {
             // Get the last added piece.
             Transform tTemp = tGrid.GetChild(tGrid.childCount - 1);
@@ -305,11 +306,11 @@ public class PlayerControl : MonoBehaviour
 
         string SaveContents = string.Concat(new object[18]
         {
-            vBallSpawner.x, VBRGlobal.sGlobalDiv, vBallSpawner.y, VBRGlobal.sGlobalDiv, vBallSpawner.z, VBRGlobal.sGlobalDiv,
-            vFlagPos.x,VBRGlobal.sGlobalDiv, vFlagPos.y,VBRGlobal.sGlobalDiv, vFlagPos.z,VBRGlobal.sGlobalDiv,
+            vBallSpawner.x.ToString(CultureInfo.InvariantCulture), VBRGlobal.sGlobalDiv, vBallSpawner.y.ToString(CultureInfo.InvariantCulture), VBRGlobal.sGlobalDiv, vBallSpawner.z.ToString(CultureInfo.InvariantCulture), VBRGlobal.sGlobalDiv,
+            vFlagPos.x.ToString(CultureInfo.InvariantCulture),VBRGlobal.sGlobalDiv, vFlagPos.y.ToString(CultureInfo.InvariantCulture),VBRGlobal.sGlobalDiv, vFlagPos.z.ToString(CultureInfo.InvariantCulture),VBRGlobal.sGlobalDiv,
             
-            Physics.gravity.y, VBRGlobal.sGlobalDiv, oGlobalPhysics.BallMaterial.bounciness, VBRGlobal.sGlobalDiv,
-            oGlobalPhysics.BallMaterial.staticFriction, VBRGlobal.sGlobalDiv,
+            Physics.gravity.y.ToString(CultureInfo.InvariantCulture), VBRGlobal.sGlobalDiv, oGlobalPhysics.BallMaterial.bounciness.ToString(CultureInfo.InvariantCulture), VBRGlobal.sGlobalDiv,
+            oGlobalPhysics.BallMaterial.staticFriction.ToString(CultureInfo.InvariantCulture), VBRGlobal.sGlobalDiv,
         });
 
         SaveContents += oCurrentSavedRun.sServerCode + VBRGlobal.sGlobalDiv;
@@ -327,15 +328,15 @@ public class PlayerControl : MonoBehaviour
 
 
                     //Position
-                    oCurrentPiece.position.x + VBRGlobal.sPropDiv +
-                    oCurrentPiece.position.y + VBRGlobal.sPropDiv +
-                    oCurrentPiece.position.z + VBRGlobal.sPropDiv +
+                    oCurrentPiece.position.x.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sPropDiv +
+                    oCurrentPiece.position.y.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sPropDiv +
+                    oCurrentPiece.position.z.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sPropDiv +
 
                     //Rotation
-                    oCurrentPiece.rotation.x + VBRGlobal.sPropDiv +
-                    oCurrentPiece.rotation.y + VBRGlobal.sPropDiv +
-                    oCurrentPiece.rotation.z + VBRGlobal.sPropDiv +
-                    oCurrentPiece.rotation.w + VBRGlobal.sPropDiv +
+                    oCurrentPiece.rotation.x.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sPropDiv +
+                    oCurrentPiece.rotation.y.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sPropDiv +
+                    oCurrentPiece.rotation.z.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sPropDiv +
+                    oCurrentPiece.rotation.w.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sPropDiv +
 
                     //Variation
                     oCurrentPiece.GetComponent<VariationSwitcher>().iCurrent + VBRGlobal.sPropDiv
@@ -343,16 +344,16 @@ public class PlayerControl : MonoBehaviour
 
                 //Bounciness/Movement Speed
                 if (oCurrentPiece.name == "SpinningSpool")
-                    SaveContents += oCurrentPiece.GetComponent<WaterWheelBehaviour>().eulerAngleVelocity.y / (-200.0f) + VBRGlobal.sPropDiv;
+                    SaveContents += (oCurrentPiece.GetComponent<WaterWheelBehaviour>().eulerAngleVelocity.y / (-200.0f)).ToString(CultureInfo.InvariantCulture) + VBRGlobal.sPropDiv;
                 else if (oCurrentPiece.name == "WaterWheel")
-                    SaveContents += oCurrentPiece.GetComponent<WaterWheelBehaviour>().eulerAngleVelocity.z / (-40.0f) + VBRGlobal.sPropDiv;
+                    SaveContents += (oCurrentPiece.GetComponent<WaterWheelBehaviour>().eulerAngleVelocity.z / (-40.0f)).ToString(CultureInfo.InvariantCulture) + VBRGlobal.sPropDiv;
                 else
-                    SaveContents += oCurrentPiece.GetComponent<MeshCollider>().material.bounciness + VBRGlobal.sPropDiv;
+                    SaveContents += oCurrentPiece.GetComponent<MeshCollider>().material.bounciness.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sPropDiv;
 
                 SaveContents +=
                 (
                     //Friction
-                    oCurrentPiece.GetComponent<MeshCollider>().material.staticFriction + VBRGlobal.sPropDiv
+                    oCurrentPiece.GetComponent<MeshCollider>().material.staticFriction.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sPropDiv
                 );
 
                 //Selected or not
@@ -381,17 +382,17 @@ public class PlayerControl : MonoBehaviour
                 string[] sGlobalSettings = Regex.Split(a_sSave, VBRGlobal.sGlobalDiv);
 
                 //Create the tin goal at the end of the run
-                oTinGoalObject.transform.position = new Vector3(float.Parse(sGlobalSettings[3]), float.Parse(sGlobalSettings[4]), float.Parse(sGlobalSettings[5]));
+                oTinGoalObject.transform.position = new Vector3(VBRGlobal.ParseFloat(sGlobalSettings[3]), VBRGlobal.ParseFloat(sGlobalSettings[4]), VBRGlobal.ParseFloat(sGlobalSettings[5]));
 
                 //Create the ball dropper at the start of the run
-                oBallDropper.transform.position = new Vector3(float.Parse(sGlobalSettings[0]), float.Parse(sGlobalSettings[1]), float.Parse(sGlobalSettings[2]));
+                oBallDropper.transform.position = new Vector3(VBRGlobal.ParseFloat(sGlobalSettings[0]), VBRGlobal.ParseFloat(sGlobalSettings[1]), VBRGlobal.ParseFloat(sGlobalSettings[2]));
 
 
                 //Set Gravity, Ball Bounciness and Ball Friction
-                Physics.gravity = new Vector3(0.0f, float.Parse(sGlobalSettings[6]), 0.0f);
-                oGlobalPhysics.BallMaterial.bounciness = float.Parse(sGlobalSettings[7]);
-                oGlobalPhysics.BallMaterial.staticFriction = float.Parse(sGlobalSettings[8]);
-                oGlobalPhysics.BallMaterial.dynamicFriction = float.Parse(sGlobalSettings[8]);
+                Physics.gravity = new Vector3(0.0f, VBRGlobal.ParseFloat(sGlobalSettings[6]), 0.0f);
+                oGlobalPhysics.BallMaterial.bounciness = VBRGlobal.ParseFloat(sGlobalSettings[7]);
+                oGlobalPhysics.BallMaterial.staticFriction = VBRGlobal.ParseFloat(sGlobalSettings[8]);
+                oGlobalPhysics.BallMaterial.dynamicFriction = VBRGlobal.ParseFloat(sGlobalSettings[8]);
 
                 //Refresh values on scrollbars
                 oGlobalPhysics.RefreshScrollBars();
@@ -412,29 +413,29 @@ public class PlayerControl : MonoBehaviour
                     oPiece.transform.parent = tGrid;
 
                     oPiece.transform.position = new Vector3(
-                        float.Parse(sProperties[1]),
-                        float.Parse(sProperties[2]),
-                        float.Parse(sProperties[3]));
+                        VBRGlobal.ParseFloat(sProperties[1]),
+                        VBRGlobal.ParseFloat(sProperties[2]),
+                        VBRGlobal.ParseFloat(sProperties[3]));
                     oPiece.transform.rotation = new Quaternion(
-                        float.Parse(sProperties[4]),
-                        float.Parse(sProperties[5]),
-                        float.Parse(sProperties[6]),
-                        float.Parse(sProperties[7]));
+                        VBRGlobal.ParseFloat(sProperties[4]),
+                        VBRGlobal.ParseFloat(sProperties[5]),
+                        VBRGlobal.ParseFloat(sProperties[6]),
+                        VBRGlobal.ParseFloat(sProperties[7]));
 
                     if (oPiece.GetComponent<VariationSwitcher>().Variations.Count > 1)
                         oPiece.GetComponent<VariationSwitcher>().SetVariation(int.Parse(sProperties[8]));
 
                     //Set Bounciness
                     if (oPiece.name == "SpinningSpool")
-                        oPiece.GetComponent<WaterWheelBehaviour>().eulerAngleVelocity.y = float.Parse(sProperties[9]) * (-200.0f);
+                        oPiece.GetComponent<WaterWheelBehaviour>().eulerAngleVelocity.y = VBRGlobal.ParseFloat(sProperties[9]) * (-200.0f);
                     else if (oPiece.name == "WaterWheel")
-                        oPiece.GetComponent<WaterWheelBehaviour>().eulerAngleVelocity.z = float.Parse(sProperties[9]) * (-40.0f);
+                        oPiece.GetComponent<WaterWheelBehaviour>().eulerAngleVelocity.z = VBRGlobal.ParseFloat(sProperties[9]) * (-40.0f);
                     else
-                        oPiece.GetComponent<MeshCollider>().material.bounciness = float.Parse(sProperties[9]);
+                        oPiece.GetComponent<MeshCollider>().material.bounciness = VBRGlobal.ParseFloat(sProperties[9]);
 
                     //Set Static and Dynamic Friction
-                    oPiece.GetComponent<MeshCollider>().material.staticFriction = float.Parse(sProperties[10]);
-                    oPiece.GetComponent<MeshCollider>().material.dynamicFriction = float.Parse(sProperties[10]);
+                    oPiece.GetComponent<MeshCollider>().material.staticFriction = VBRGlobal.ParseFloat(sProperties[10]);
+                    oPiece.GetComponent<MeshCollider>().material.dynamicFriction = VBRGlobal.ParseFloat(sProperties[10]);
                 }
             }
         }

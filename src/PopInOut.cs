@@ -86,7 +86,7 @@ public class PopInOut : MonoBehaviour
 	public void Switch()
 	{
 		bOut = !bOut;
-		// The icon turns 45 degrees every call, whichever direction the panels go.
-		oIconToRotate.transform.Rotate(new Vector3(0,0,45.0f));
+		// The icon turns DegreesToRotate every call, whichever direction the panels go.
+		oIconToRotate.transform.Rotate(new Vector3(0,0,DegreesToRotate));
 	}
 }

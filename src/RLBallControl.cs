@@ -178,6 +178,7 @@ public class RLBallControl : MonoBehaviour
 
     public void NextRun()
     {
+        fGoalTime = 1;
         iAggPieces += oCurrentBallBehaviour.sPiecesTouched.Count;
         dAggDistance += oCurrentBallBehaviour.dDistanceTravelled;
         if(oLoadRun.iCurrentRun < oLoadRun.vNewRuns.Count - 1)
@@ -241,6 +242,9 @@ public class RLBallControl : MonoBehaviour
 
         oMetrics.fHighestSpeed = 0;
         oMetrics.fAirTime = 0;
+        dCurrentTime = 0;
+        iAggPieces = 0;
+        dAggDistance = 0;
     }
 
     public void RunSliderChange()

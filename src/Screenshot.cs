@@ -30,8 +30,9 @@ public class Screenshot : MonoBehaviour
 
 		oScreenshotCamera.targetTexture = null;
 		oScreenshotCamera.enabled = false;
-		// Neither the render texture nor the Texture2D is released here.
 		byte[] bytes = oScreenshot.EncodeToPNG();
+		Destroy(rt);
+		Destroy(oScreenshot);
 
 		return bytes;
 	}

@@ -143,7 +143,7 @@ public class ServerConnect : MonoBehaviour
         string s_link = "\"http://apps.server.example/rest/type/node/marbelous\"";
         byte[] rawData = Encoding.ASCII.GetBytes("{\"title\":{\"value\":\"Patched from Unity\"},\"body\":{\"value\":\"Patched from Unity \"},\"field_data\":{\"value\":\"this can be anything\"},\"field_user\":{\"value\":\"this can be anything\"},\"_links\":{\"type\":{\"href\": " + s_link + "}}}");
         WWW www = new WWW(uri, rawData, headers);
-        print(rawData);
+        print(Encoding.ASCII.GetString(rawData));
         StartCoroutine(WaitForRequestDelete(www));
 
 

@@ -307,26 +307,27 @@ public class SwipeCamera : MonoBehaviour
 		if (Input.GetKey("w"))
 		{
 			velocity.x += fSwipeSpeed * speed/5.0f;
-			UpdateAxis(velocity);
 			bMovingCamera = true;
 		}
 		if (Input.GetKey("a"))
 		{
 			velocity.y += fSwipeSpeed * speed/5.0f;
-			UpdateAxis(velocity);
 			bMovingCamera = true;
 		}
 		if (Input.GetKey("s"))
 		{
 			velocity.x -= fSwipeSpeed * speed/5.0f;
-			UpdateAxis(velocity);
 			bMovingCamera = true;
 		}
 		if (Input.GetKey("d"))
 		{
 			velocity.y -= fSwipeSpeed * speed/5.0f;
-			UpdateAxis(velocity);
 			bMovingCamera = true;
+		}
+		// Applied once a tick, whichever keys are held.
+		if (bMovingCamera)
+		{
+			UpdateAxis(velocity);
 		}
 	}
 

@@ -51,11 +51,9 @@ public class UI_InputCode : MonoBehaviour {
 				string sEndOfUserNameParsingString = "\"}]}";
 				if (oServerConnect.sLoadResponseFull.Contains(sUserNameParsingString) && oServerConnect.sLoadResponseFull.Contains(sEndOfUserNameParsingString))
 				{
-					// This uses the first end marker anywhere in the reply, not the one after the
-					// start marker. If that marker comes earlier, the length is negative and
-					// Substring throws.
+					// The search for the end marker begins at the start marker.
 					sUsername = oServerConnect.sLoadResponseFull.Substring(oServerConnect.sLoadResponseFull.IndexOf(sUserNameParsingString) + sUserNameParsingString.Length, 
-						(oServerConnect.sLoadResponseFull.IndexOf(sEndOfUserNameParsingString) - (oServerConnect.sLoadResponseFull.IndexOf(sUserNameParsingString) + sUserNameParsingString.Length)));
+						(oServerConnect.sLoadResponseFull.IndexOf(sEndOfUserNameParsingString, oServerConnect.sLoadResponseFull.IndexOf(sUserNameParsingString)) - (oServerConnect.sLoadResponseFull.IndexOf(sUserNameParsingString) + sUserNameParsingString.Length)));
 
 				}
 				else

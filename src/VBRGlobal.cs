@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Settings and helpers shared by every scene.
@@ -37,6 +38,16 @@ public static class VBRGlobal
 	public static string sPieceDiv = "{P}";
 	public static string sPropDiv = "{V}";
 	public static string sPlayerPrefsLineDivider = "{L}";
+
+	/// <summary>
+	/// A number of a save. Saves are written in the invariant culture; older ones were written in
+	/// the device's own, so a number that is not invariant is read in that.
+	/// </summary>
+	public static float ParseFloat(string a_sValue)
+	{
+		float fValue;
+		return float.TryParse(a_sValue, NumberStyles.Float, CultureInfo.InvariantCulture, out fValue) ? fValue : float.Parse(a_sValue);
+	}
 
 	static string[] sBadWords = { "fuck", "shit", "bitch", "bastard", "wanker", "dickhead" };
 

@@ -58,7 +58,7 @@ public class BuilderTests
 		// The unselected neighbour's handle is under the pointer too.
 		p.Do("mouse 1000 700 down", "frames 1", "mouse 1000 550", "frames 1", "mouse 1000 550 up", "frames 1");
 		Vector3 vMoved = p.Pos("Straight_1X1#2");
-		Assert.True(vMoved.z < v.z, v + " -> " + vMoved);
+		Assert.True(vMoved.y < v.y, v + " -> " + vMoved);
 		Assert.Equal(vOther, p.Pos("Straight_1X1"));
 		Assert.True(OnGrid(vMoved), vMoved.ToString());
 		Assert.Contains($"Straight_1X1{{V}}{vMoved.x}{{V}}{vMoved.y}{{V}}", p.Save());
@@ -355,6 +355,12 @@ public class BuilderTests
 		p.Do("click MainMenu ContinueGame", "frames 1");
 		Assert.Contains("toggle on", p.Do("show LeftHand"));
 		Assert.Equal(new Vector3(1700, 200, 0), p.Pos("CameraJoystick"));
+		// The mobile build starts in the regular scheme; the web build keeps the stored one.
+		using Play w = Play.Builder(true);
+		w.Do("click PauseMenuControl OpenMenu", "click ControlObject SwapControlsButtons 2", "key Escape");
+		w.Restart(true);
+		w.Do("click MainMenu ContinueGame", "frames 1");
+		Assert.StartsWith("CameraJoystickParent active", w.Do("show CameraJoystickParent"));
 	}
 
 	[Fact]

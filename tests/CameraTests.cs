@@ -11,7 +11,9 @@ public class CameraTests
 		Assert.Equal(new Vector3(40, 350, 0), p.Turn("cameraPivot"));
 		p.Do("mouse 300 300 down", "frames 4");
 		Assert.Equal(new Vector3(300, 300, 0), p.Pos("JoystickBase"));
-		Assert.Equal(new Vector3(46, 344, 0), p.Turn("cameraPivot"));
+		Assert.Equal(new Vector3(40, 350, 0), p.Turn("cameraPivot"));
+		p.Do("mouse 300 500", "frames 60");
+		Assert.Equal(new Vector3(85, 350, 0), p.Turn("cameraPivot"));
 		p.Do("mouse 300 300 up", "frames 1");
 		Assert.StartsWith("JoystickBase inactive", p.Do("show JoystickBase"));
 	}
@@ -35,6 +37,8 @@ public class CameraTests
 		using Play p = Play.Builder(true);
 		p.Do("key a 50", "key w 50");
 		Assert.Equal(new Vector3(32, 2, 0), p.Turn("cameraPivot"));
+		p.Do("key w+a 50");
+		Assert.Equal(new Vector3(34, 4, 0), p.Turn("cameraPivot"));
 	}
 
 	[Fact]

@@ -14,7 +14,20 @@ public class Play : IDisposable
 	public readonly string sData = Path.Combine(Path.GetTempPath(), "marble-tests-" + Guid.NewGuid().ToString("N"));
 	public Host oHost;
 
-	public Play(bool bWeb = false) => oHost = new Host(sData, bWeb);
+	public Play(bool bWeb = false)
+	{
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		oHost = new Host(sData, bWeb);
+	}
+
+	/// <summary>A device culture that writes 0,5 and reads a point as a thousands separator.</summary>
+	public static CultureInfo Comma()
+	{
+		CultureInfo c = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		c.NumberFormat.NumberDecimalSeparator = ",";
+		c.NumberFormat.NumberGroupSeparator = ".";
+		return c;
+	}
 
 	/// <summary>Runs the lines and returns what they print; a script error fails the test.</summary>
 	public string Do(params string[] sLines)

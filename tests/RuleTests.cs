@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -11,9 +12,12 @@ public class RuleTests
 	public void SaveTextSurvivesEscapeAndContinue()
 	{
 		using Play p = Play.Builder();
+		// Saved on a device that writes decimal commas, read on one that does not, then on the first again.
+		CultureInfo.CurrentCulture = Play.Comma();
 		p.Do("click ControlObject BuyPiece Trampoline_1X1", "value PieceBounciness 0.75", "click ControlObject BuyPiece Corner_1X1",
 			"click ControlObject NextVariationButton", "click ControlObject Rotate90", "value PieceFriction 0.25", "click ControlObject BuyPiece WaterWheel",
 			"value PieceSpeed 0.25", "value GravitySlider 0.75", "value BounceSlider 0.25", "value FrictionSlider 0.5", "key Escape");
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		string sSave = p.Save();
 		Assert.Equal(3, Regex.Matches(sSave, "{P}").Count);
 		p.Do("click MainMenu ContinueGame", "frames 1");
@@ -22,6 +26,9 @@ public class RuleTests
 		Assert.Contains("GravitySlider: slider 0.75", p.Do("show PhysicsPanel"));
 		p.Do("key Escape");
 		Assert.Equal(sSave, p.Save());
+		CultureInfo.CurrentCulture = Play.Comma();
+		p.Do("click MainMenu ContinueGame", "frames 1");
+		Assert.Contains("eulerAngleVelocity = (0, 0, -10)", p.Do("show WaterWheel WaterWheelBehaviour"));
 	}
 
 	[Fact]

@@ -1,16 +1,20 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class RunLinkerTests
 {
-	/// <summary>Saves runs of one straight piece each, selects them in order and starts the run linker.</summary>
-	static Play Linker(params string[] sNames)
+	static Play Linker(params string[] sNames) => Linker(CultureInfo.InvariantCulture, sNames);
+
+	/// <summary>Saves runs of one straight piece each, selects them in order and starts the run linker on a device of that culture.</summary>
+	static Play Linker(CultureInfo oDevice, params string[] sNames)
 	{
 		Play p = new Play();
 		foreach (string s in sNames) p.SaveRun(s);
 		p.Do("click MainMenu HighScoresButton", "click MyRunsPanel MegaRunOverlay True");
 		for (int i = 1; i <= sNames.Length; i++) p.Do($"click \"SaveRow(Clone)#{i}\" SelectButton");
+		CultureInfo.CurrentCulture = oDevice;
 		p.Do("click MyRunsPanel RunLinkerButton", "frames 1");
 		return p;
 	}
@@ -20,7 +24,7 @@ public class RunLinkerTests
 	[Fact]
 	public void ChosenRunsArePlacedEndToStart()
 	{
-		using Play p = Linker("Run A", "Run B", "Run C");
+		using Play p = Linker(Play.Comma(), "Run A", "Run B", "Run C");
 		Assert.Equal("Run A by Unknown", p.Text("RunName"));
 		Play.AssertNear(p.Pos("Ball Spawner"), p.Pos("Ball(Clone)"));
 		for (int i = 1; i <= 3; i++)

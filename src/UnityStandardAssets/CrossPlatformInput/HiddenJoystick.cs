@@ -78,16 +78,15 @@ namespace UnityStandardAssets.CrossPlatformInput
 		}
 
 	   void UpdateVirtualAxes(Vector3 value) {
-		    // Offset is measured from the base position saved in Start, not from where the press
-		    // began.
-		    var delta = m_StartPos - value;
+		    // Offset is measured from where the press began.
+		    var delta = JoystickBase - value;
 			delta.y = -delta.y;
 			// e.g. a 50-pixel offset with MovementRange 100 turns the camera 0.5 degrees per
 			// frame, times speed.
 			delta /= MovementRange;
 
 			float fCurRotX = oMainCamera.transform.eulerAngles.x;
-			fCurRotX += -delta.x*1;
+			fCurRotX += delta.y*1*speed;
 
 			if(fCurRotX > 85 && fCurRotX < 180)
 			{
@@ -101,7 +100,7 @@ namespace UnityStandardAssets.CrossPlatformInput
 
 			// This is applied every frame while held, so the camera keeps turning at a rate set by
 			// the offset.
-			oMainCamera.transform.eulerAngles = new Vector3(oMainCamera.transform.eulerAngles.x + delta.y*1*speed, oMainCamera.transform.eulerAngles.y + -delta.x*-1*speed, oMainCamera.transform.eulerAngles.z);
+			oMainCamera.transform.eulerAngles = new Vector3(fCurRotX, oMainCamera.transform.eulerAngles.y + -delta.x*-1*speed, oMainCamera.transform.eulerAngles.z);
 	   }
     }
 }
