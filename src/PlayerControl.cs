@@ -438,6 +438,12 @@ public class PlayerControl : MonoBehaviour
                     oPiece.GetComponent<MeshCollider>().material.dynamicFriction = VBRGlobal.ParseFloat(sProperties[10]);
                 }
             }
+            else
+            {
+                //A save that cannot be read starts a new run, and the player is told
+                oNotificationObject.TurnOn("This run could not be loaded. A new run has been started.");
+                oGlobalPhysics.Initialise();
+            }
         }
         else
             //if string is empty make new run
