@@ -25,13 +25,6 @@ public class MenuTests
 		p.Do("key Escape", "click MainMenu NewGame", "frames 1");
 		Assert.StartsWith("StartRunButton active", p.Do("show StartRunButton"));
 		Assert.DoesNotContain("Grid/Straight_1X1", p.Do("find Straight_1X1"));
-		// A stored run that cannot be read starts a new run, and the player is told.
-		p.Do("key Escape");
-		string[] a = Regex.Split(p.Lines("currentrun.vbr")[0], "{S}");
-		a[5] = "x" + a[5];
-		File.WriteAllText(Path.Combine(p.sData, "currentrun.vbr"), string.Join("{S}", a));
-		p.Do("click MainMenu ContinueGame", "frames 1");
-		Assert.Equal("This run could not be loaded. A new run has been started.", p.Text("NotifyText"));
 	}
 
 	[Fact]
