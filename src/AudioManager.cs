@@ -69,7 +69,7 @@ public static class AudioManager
 	{
 		// AudioClipIsPlaying fills the dictionary first; an unknown name throws
 		// KeyNotFoundException.
-		if( ( bool )!AudioClipIsPlaying( a_sName ) || bOverride )
+		if( !AudioClipIsPlaying( a_sName ) || bOverride )
 		{
 			FindAudioClips();
 			oSFX[ a_sName ].Play();
@@ -95,7 +95,7 @@ public static class AudioManager
 
 		// Cloning lets overlapping impacts play at once. Unity names the clone after the original
 		// plus a suffix, which is what the Contains matching below relies on.
-		GameObject oSpawnedClip = ( GameObject )GameObject.Instantiate( oSFX[ a_sName ].gameObject );
+		GameObject oSpawnedClip = GameObject.Instantiate( oSFX[ a_sName ].gameObject );
 		oSpawnedClip.transform.position = a_vPosition;
 		oSpawnedAudios.Add( oSpawnedClip.AddComponent< SpawnedAudio >() );
 		oSpawnedClip.GetComponent< AudioSource >().volume = a_fVolume;
@@ -106,7 +106,7 @@ public static class AudioManager
 
 	public static void StopAudioClip( string a_sName )
 	{
-		if( ( bool )AudioClipIsPlaying( a_sName ) )
+		if( AudioClipIsPlaying( a_sName ) )
 		{
 			// The scene source takes priority. Clones are stopped only when it isn't playing, and
 			// then every matching clone is stopped.

@@ -79,8 +79,8 @@ public class BallBehaviour : MonoBehaviour
 				oThisRigidbody.velocity.magnitude * Time.deltaTime;
 			oMetrics.fDistanceTravelled = ( float )dDistanceTravelled;
 
-			// The cast uses Unity's null check, so a destroyed roll clone is skipped.
-			if( ( bool )oCurrentRoll )
+			// Unity's null check skips a destroyed roll clone.
+			if( oCurrentRoll )
 			{
 				oCurrentRoll.oAudio.volume = GetSoundVolume();
 				oCurrentRoll.oAudio.pitch = GetSoundPitch();
@@ -147,7 +147,7 @@ public class BallBehaviour : MonoBehaviour
 
 	public void StopAudio()
 	{
-		if( ( bool )oCurrentRoll )
+		if( oCurrentRoll )
 		{
 			oCurrentRoll.StopAudio();
 		}
@@ -283,7 +283,7 @@ public class BallBehaviour : MonoBehaviour
 			// Stops the roll once the ball has left every piece.
 			if( iCollisions == 0 )
 			{
-				if( ( bool )oCurrentRoll )
+				if( oCurrentRoll )
 				{
 					oCurrentRoll.StopAudio();
 				}

@@ -208,7 +208,7 @@ public class PlayerControl : MonoBehaviour
         {
             vSpawnPos = oPieceControl.GetCurrentSelection().FindChild("Out").position;
             if (!oPieceControl.GetCurrentSelection().GetComponent<WaterWheelBehaviour>())
-                qRot = oPieceControl.GetCurrentSelection().transform.rotation;
+                qRot = oPieceControl.GetCurrentSelection().rotation;
         }
         else if (tGrid.childCount > 2)
         {
@@ -319,7 +319,7 @@ public class PlayerControl : MonoBehaviour
         {
             if (tGrid.GetChild(i).name != "HorizontalPlane" && tGrid.GetChild(i).name != "Ball Spawner")
             {
-                Transform oCurrentPiece = tGrid.GetChild(i).transform;
+                Transform oCurrentPiece = tGrid.GetChild(i);
 
                 SaveContents +=
                 (

@@ -111,7 +111,7 @@ public class RLBallControl : MonoBehaviour
         }
 
         oGraphSpeed.Add(new Vector2(oMetrics.fRunTime, oMoment.vVelocity.magnitude));
-        oGraphPieces.Add(new Vector2(oMetrics.fRunTime, (float)oMoment.iPieces));
+        oGraphPieces.Add(new Vector2(oMetrics.fRunTime, oMoment.iPieces));
         oGraphAirtime.Add(new Vector2(oMetrics.fRunTime, (float)oMoment.dAirTime));
         oGraphDistance.Add(new Vector2(oMetrics.fRunTime, (float)oMoment.dDistance));
         SetGraph((int)oCurrentGraphType);

@@ -16,6 +16,6 @@ public class RotateObject : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Target.gameObject.transform.Rotate(Vector3.left * (RotationSpeed * Time.deltaTime));
+        Target.transform.Rotate(Vector3.left * (RotationSpeed * Time.deltaTime));
     }
 }

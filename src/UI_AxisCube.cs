@@ -25,12 +25,12 @@ public class UI_AxisCube : MonoBehaviour {
 		oGridCameraAxis = cameraPivot.GetComponent<GridCameraAxis>();
 		oAxis = oGridCameraAxis.GetAxes();
 
-		XYbRenderer = XYbObject.gameObject.GetComponent<Renderer>();
-		YZbRenderer = YZbObject.gameObject.GetComponent<Renderer>();
-		ZXbRenderer = ZXbObject.gameObject.GetComponent<Renderer>();
-		XYfRenderer = XYfObject.gameObject.GetComponent<Renderer>();
-		YZfRenderer = YZfObject.gameObject.GetComponent<Renderer>();
-		ZXfRenderer = ZXfObject.gameObject.GetComponent<Renderer>();
+		XYbRenderer = XYbObject.GetComponent<Renderer>();
+		YZbRenderer = YZbObject.GetComponent<Renderer>();
+		ZXbRenderer = ZXbObject.GetComponent<Renderer>();
+		XYfRenderer = XYfObject.GetComponent<Renderer>();
+		YZfRenderer = YZfObject.GetComponent<Renderer>();
+		ZXfRenderer = ZXfObject.GetComponent<Renderer>();
 	}
 	
 	// Update is called once per frame
