@@ -153,7 +153,7 @@ public class ExternalFiles : MonoBehaviour {
 	PlayerControl.SavedRun StringToSave(string a_sSave)
 	{
 		// sSaveDiv is used as a regular expression pattern here, not as a plain string.
-		string[] sComponents = System.Text.RegularExpressions.Regex.Split(a_sSave, VBRGlobal.sSaveDiv);
+		string[] sComponents = Regex.Split(a_sSave, VBRGlobal.sSaveDiv);
 		// Field order: 0 date, 1 mine flag, 2 user name, 3 run name, 4 complete flag, 5 save data,
 		// 6 screenshot. A line with fewer than seven parts throws.
 		PlayerControl.SavedRun oSave = new PlayerControl.SavedRun (sComponents[5], 0, DateTime.Parse (sComponents [0]), (sComponents [1] == "1"), sComponents [2], sComponents [3], (sComponents [4] == "1"), sComponents[6]);
@@ -353,7 +353,7 @@ public class ExternalFiles : MonoBehaviour {
 	{
 		if(!VBRGlobal.bWebBuild)
 		{
-			string[] sFile = System.IO.File.ReadAllLines(a_sFilepath);
+			string[] sFile = File.ReadAllLines(a_sFilepath);
 			return sFile;
 		}
 		else
@@ -370,7 +370,7 @@ public class ExternalFiles : MonoBehaviour {
 	{
 		if(!VBRGlobal.bWebBuild)
 		{
-			System.IO.File.WriteAllLines(a_sFilepath, a_sLines);
+			File.WriteAllLines(a_sFilepath, a_sLines);
 		}
 		else
 		{

@@ -3,7 +3,7 @@ using UnityEngine;
 
 	public class TransformGizmos : MonoBehaviour {
 		
-		public TransformGizmos.MOVETYPE SelectedType;
+		public MOVETYPE SelectedType;
 		private Material lineMaterial;
 		
 		private Color selX;
@@ -107,7 +107,7 @@ using UnityEngine;
 		
 		void OnRenderObject () {
 			
-			if(SelectedType == TransformGizmos.MOVETYPE.NONE)
+			if(SelectedType == MOVETYPE.NONE)
 				NothingSelected();
 			
 			//Only update the rendering of the gizmo if we are not dragging
@@ -120,7 +120,7 @@ using UnityEngine;
 				if(SelectedType != MOVETYPE.NONE){
 					
 					//Make sure nothing gets selected
-					SelectedType = TransformGizmos.MOVETYPE.NONE;
+					SelectedType = MOVETYPE.NONE;
 					oThisSnappingUnits.FinalisePosition(true);
 				}
 			}
@@ -147,13 +147,13 @@ using UnityEngine;
 				// fails. The XZ panel is tested before the X and Z arrows, so the panel wins where
 				// they overlap. The panel spans 0 to 0.3 * Spread on each axis, which is 1.8 with
 				// Spread 6.
-				if(SelectedType == TransformGizmos.MOVETYPE.NONE && planePos.x > 0 && planePos.x <= 0.3f * Spread && planePos.z > 0 && planePos.z <= 0.3f*Spread) {
+				if(SelectedType == MOVETYPE.NONE && planePos.x > 0 && planePos.x <= 0.3f * Spread && planePos.z > 0 && planePos.z <= 0.3f*Spread) {
 					panY = SelectedColor;
 					SelectedType =  MOVETYPE.XZ;
 					MouseDown = planePos;
 				}
 				
-				if(SelectedType == TransformGizmos.MOVETYPE.XZ) {
+				if(SelectedType == MOVETYPE.XZ) {
 					if( Input.GetAxis("Mouse X")!=0 || Input.GetAxis("Mouse Y")!=0) {
 						// MouseDown stays fixed for the whole drag while the frame below follows
 						// the object, so Drag only holds the distance still to cover. With a grab
@@ -168,13 +168,13 @@ using UnityEngine;
 				}
 				
 				//*************************************** Handle all the X axis gizmo stuffs
-				if(SelectedType == TransformGizmos.MOVETYPE.NONE && planePos.x > 0&&planePos.x<=Spread&& Mathf.Abs(planePos.z)<SelectedSencsitivity) {
+				if(SelectedType == MOVETYPE.NONE && planePos.x > 0&&planePos.x<=Spread&& Mathf.Abs(planePos.z)<SelectedSencsitivity) {
 					selX = SelectedColor;
 					SelectedType =  MOVETYPE.X;
 					MouseDown = planePos;
 				}
 				
-				if(SelectedType == TransformGizmos.MOVETYPE.X) {
+				if(SelectedType == MOVETYPE.X) {
 					if( Input.GetAxis("Mouse X")!=0 || Input.GetAxis("Mouse Y")!=0) {
 						Drag = planePos - MouseDown;
 						
@@ -185,13 +185,13 @@ using UnityEngine;
 				}
 				
 				//*************************************** Handle all the Z axis gizmo stuffs
-				if(SelectedType == TransformGizmos.MOVETYPE.NONE && planePos.z > 0&&planePos.z<=Spread&& Mathf.Abs(planePos.x)<SelectedSencsitivity) {
+				if(SelectedType == MOVETYPE.NONE && planePos.z > 0&&planePos.z<=Spread&& Mathf.Abs(planePos.x)<SelectedSencsitivity) {
 					selZ = SelectedColor;
 					SelectedType =  MOVETYPE.Z;
 					MouseDown = planePos;
 				}
 				
-				if(SelectedType == TransformGizmos.MOVETYPE.Z) {
+				if(SelectedType == MOVETYPE.Z) {
 					if( Input.GetAxis("Mouse X")!=0 || Input.GetAxis("Mouse Y")!=0) {
 						Drag = planePos - MouseDown;
 						
@@ -219,14 +219,14 @@ using UnityEngine;
 			
 			
 			if(TransformationOption == true){
-				if(SelectedType == TransformGizmos.MOVETYPE.NONE && planePos.x > 0 && planePos.x <= 0.3f * Spread && planePos.y > 0 && planePos.y <= 0.3f*Spread) {
+				if(SelectedType == MOVETYPE.NONE && planePos.x > 0 && planePos.x <= 0.3f * Spread && planePos.y > 0 && planePos.y <= 0.3f*Spread) {
 					panZ = SelectedColor;
 					SelectedType =  MOVETYPE.XY;
 					MouseDown = planePos;
 				}
 				
 				
-				if(SelectedType == TransformGizmos.MOVETYPE.XY) {
+				if(SelectedType == MOVETYPE.XY) {
 					Drag = planePos - MouseDown;
 					
 					Drag.z = 0;
@@ -234,7 +234,7 @@ using UnityEngine;
 				}
 				
 				//*************************************** Handle all the X axis gizmo stuffs
-				if(SelectedType == TransformGizmos.MOVETYPE.NONE && planePos.x > 0 && planePos.x<=Spread && Mathf.Abs(planePos.y)<SelectedSencsitivity) {
+				if(SelectedType == MOVETYPE.NONE && planePos.x > 0 && planePos.x<=Spread && Mathf.Abs(planePos.y)<SelectedSencsitivity) {
 					selX = SelectedColor;
 					// X and X2 both move along local x. X is picked on the XZ plane and X2 on the
 					// XY plane, so the arrow can be grabbed from either viewing angle.
@@ -242,7 +242,7 @@ using UnityEngine;
 					MouseDown = planePos;
 				}
 				
-				if(SelectedType == TransformGizmos.MOVETYPE.X2) {
+				if(SelectedType == MOVETYPE.X2) {
 					if( Input.GetAxis("Mouse X")!=0 || Input.GetAxis("Mouse Y")!=0) {
 						Drag = planePos - MouseDown;
 						
@@ -253,13 +253,13 @@ using UnityEngine;
 				}
 				
 				//*************************************** Handle all the Y axis gizmo stuffs
-				if(SelectedType == TransformGizmos.MOVETYPE.NONE && planePos.y > 0 && planePos.y<=Spread && Mathf.Abs(planePos.x)<SelectedSencsitivity) {
+				if(SelectedType == MOVETYPE.NONE && planePos.y > 0 && planePos.y<=Spread && Mathf.Abs(planePos.x)<SelectedSencsitivity) {
 					selY = SelectedColor;
 					SelectedType =  MOVETYPE.Y;
 					MouseDown = planePos;
 				}
 				
-				if(SelectedType == TransformGizmos.MOVETYPE.Y) {
+				if(SelectedType == MOVETYPE.Y) {
 					if( Input.GetAxis("Mouse X")!=0 || Input.GetAxis("Mouse Y")!=0) {
 						Drag = planePos - MouseDown;
 						
@@ -288,14 +288,14 @@ using UnityEngine;
 			//Check to make sure the user has selected the correct line
 			if(TransformationOption == true){
 				//Handle selecting the panel
-				if(SelectedType == TransformGizmos.MOVETYPE.NONE && planePos.z > 0 && planePos.z <= 0.3f * Spread && planePos.y > 0 && planePos.y <= 0.3f*Spread) {
+				if(SelectedType == MOVETYPE.NONE && planePos.z > 0 && planePos.z <= 0.3f * Spread && planePos.y > 0 && planePos.y <= 0.3f*Spread) {
 					panX = SelectedColor;
 					SelectedType =  MOVETYPE.YZ;
 					MouseDown = planePos;
 				}
 				
 				
-				if(SelectedType == TransformGizmos.MOVETYPE.YZ) {
+				if(SelectedType == MOVETYPE.YZ) {
 					Drag = planePos - MouseDown;
 					
 					Drag.x = 0;
@@ -303,14 +303,14 @@ using UnityEngine;
 				}
 				
 				//*************************************** Handle all the Z axis gizmo stuffs
-				if(SelectedType == TransformGizmos.MOVETYPE.NONE && planePos.z > 0 && planePos.z<=Spread && Mathf.Abs(planePos.y)<SelectedSencsitivity*Spread) {
+				if(SelectedType == MOVETYPE.NONE && planePos.z > 0 && planePos.z<=Spread && Mathf.Abs(planePos.y)<SelectedSencsitivity*Spread) {
 					selZ = SelectedColor;
 					SelectedType =  MOVETYPE.Z2;
 					MouseDown = planePos;
 				}
 				
 				//Handle dragging
-				if(SelectedType == TransformGizmos.MOVETYPE.Z2) {
+				if(SelectedType == MOVETYPE.Z2) {
 					if( Input.GetAxis("Mouse X")!=0 || Input.GetAxis("Mouse Y")!=0) {
 						Drag = planePos - MouseDown;
 						
@@ -321,14 +321,14 @@ using UnityEngine;
 				}
 				
 				//*************************************** Handle all the Y axis gizmo stuffs
-				if(SelectedType == TransformGizmos.MOVETYPE.NONE && planePos.y > 0 && planePos.y<=Spread && Mathf.Abs(planePos.z)<SelectedSencsitivity*Spread) {
+				if(SelectedType == MOVETYPE.NONE && planePos.y > 0 && planePos.y<=Spread && Mathf.Abs(planePos.z)<SelectedSencsitivity*Spread) {
 					selY = SelectedColor;
 					SelectedType =  MOVETYPE.Y2;
 					MouseDown = planePos;
 				}
 				
 				//Handle dragging
-				if(SelectedType == TransformGizmos.MOVETYPE.Y2) {
+				if(SelectedType == MOVETYPE.Y2) {
 					if( Input.GetAxis("Mouse X")!=0 || Input.GetAxis("Mouse Y")!=0) {
 						Drag = planePos - MouseDown;
 						
