@@ -304,14 +304,12 @@ public class PlayerControl : MonoBehaviour
         Vector3 vBallSpawner = oBallDropper.transform.position;
 
 
-        string SaveContents = string.Concat(new object[18]
-        {
-            vBallSpawner.x.ToString(CultureInfo.InvariantCulture), VBRGlobal.sGlobalDiv, vBallSpawner.y.ToString(CultureInfo.InvariantCulture), VBRGlobal.sGlobalDiv, vBallSpawner.z.ToString(CultureInfo.InvariantCulture), VBRGlobal.sGlobalDiv,
-            vFlagPos.x.ToString(CultureInfo.InvariantCulture),VBRGlobal.sGlobalDiv, vFlagPos.y.ToString(CultureInfo.InvariantCulture),VBRGlobal.sGlobalDiv, vFlagPos.z.ToString(CultureInfo.InvariantCulture),VBRGlobal.sGlobalDiv,
-            
-            Physics.gravity.y.ToString(CultureInfo.InvariantCulture), VBRGlobal.sGlobalDiv, oGlobalPhysics.BallMaterial.bounciness.ToString(CultureInfo.InvariantCulture), VBRGlobal.sGlobalDiv,
-            oGlobalPhysics.BallMaterial.staticFriction.ToString(CultureInfo.InvariantCulture), VBRGlobal.sGlobalDiv,
-        });
+        string SaveContents =
+            vBallSpawner.x.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sGlobalDiv + vBallSpawner.y.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sGlobalDiv + vBallSpawner.z.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sGlobalDiv +
+            vFlagPos.x.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sGlobalDiv + vFlagPos.y.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sGlobalDiv + vFlagPos.z.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sGlobalDiv +
+
+            Physics.gravity.y.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sGlobalDiv + oGlobalPhysics.BallMaterial.bounciness.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sGlobalDiv +
+            oGlobalPhysics.BallMaterial.staticFriction.ToString(CultureInfo.InvariantCulture) + VBRGlobal.sGlobalDiv;
 
         SaveContents += oCurrentSavedRun.sServerCode + VBRGlobal.sGlobalDiv;
 
