@@ -178,10 +178,9 @@ public class BallControl : MonoBehaviour
         goNewAchv.name = goNewAchv.name.Replace("(Clone)", string.Empty);
         goNewAchv.transform.SetParent(oGeneralAchvObject.transform);
         goNewAchv.GetComponent<Image>().overrideSprite = oAchvBackgrnd;
-        Vector3 vPos = new Vector3(0, 0, 0);
 
-        goNewAchv.GetComponent<RectTransform>().localPosition = vPos;
-        goNewAchv.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+        goNewAchv.GetComponent<RectTransform>().localPosition = Vector3.zero;
+        goNewAchv.GetComponent<RectTransform>().localScale = Vector3.one;
         goNewAchv.SetActive(true);
         oNewAchievements[iAchievementIndex] = goNewAchv;
         ControlObject.GetComponent<ExternalFiles>().SaveNewAchievement(goNewAchv.name);

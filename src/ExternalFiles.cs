@@ -156,15 +156,13 @@ public class ExternalFiles : MonoBehaviour {
 		string[] sComponents = Regex.Split(a_sSave, VBRGlobal.sSaveDiv);
 		// Field order: 0 date, 1 mine flag, 2 user name, 3 run name, 4 complete flag, 5 save data,
 		// 6 screenshot. A line with fewer than seven parts throws.
-		PlayerControl.SavedRun oSave = new PlayerControl.SavedRun (sComponents[5], 0, DateTime.Parse (sComponents [0]), (sComponents [1] == "1"), sComponents [2], sComponents [3], (sComponents [4] == "1"), sComponents[6]);
-		return oSave; 
+		return new PlayerControl.SavedRun (sComponents[5], 0, DateTime.Parse (sComponents [0]), (sComponents [1] == "1"), sComponents [2], sComponents [3], (sComponents [4] == "1"), sComponents[6]);
 	}
 
 	public int SavesSize()
 	{
-		string[] sSaveStrings = new string[oSaves.Count];
 		int iSize = 0;
-		for (int i = 0; i < sSaveStrings.Length; i++) {
+		for (int i = 0; i < oSaves.Count; i++) {
 			// Estimate of two bytes per character; e.g. a 100-character line counts as 200.
 			iSize += SaveToString(oSaves[i]).Length * 2;
 		}
@@ -353,16 +351,14 @@ public class ExternalFiles : MonoBehaviour {
 	{
 		if(!VBRGlobal.bWebBuild)
 		{
-			string[] sFile = File.ReadAllLines(a_sFilepath);
-			return sFile;
+			return File.ReadAllLines(a_sFilepath);
 		}
 		else
 		{
 			// Key from path, e.g. ".../settings.vbr" becomes "mbrsettings".
 			string sPath = "mbr" + a_sFilepath.Substring(a_sFilepath.LastIndexOf("/") + 1, a_sFilepath.LastIndexOf(".") - (a_sFilepath.LastIndexOf("/") + 1));
 			string sFile = PlayerPrefs.GetString(sPath);
-			string[] sLines = Regex.Split(sFile, VBRGlobal.sPlayerPrefsLineDivider);
-			return sLines;
+			return Regex.Split(sFile, VBRGlobal.sPlayerPrefsLineDivider);
 		}
 	}
 

@@ -45,8 +45,6 @@ public class LoadSaves : MonoBehaviour
 		List<PlayerControl.SavedRun> oFile = oExternalFile.LoadSaves();
 		iRunsLoaded = oFile.Count;
 		float fSizeY = oUISaveTemplate.GetComponent<RectTransform>().rect.height;
-		// Unused ratio of the 1920-pixel reference width to the current screen width.
-		float fRatio = 1920.0f/Screen.width;
 
 		oSaves.Clear();
 

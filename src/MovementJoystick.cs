@@ -129,7 +129,7 @@ public class MovementJoystick : MonoBehaviour ,IPointerDownHandler, IPointerUpHa
 		vTempDirection.y = iTempDirection;
 
 		
-		transform.position = (Vector3.ClampMagnitude(new Vector3(vTempDirection.x,vTempDirection.y,vTempDirection.z), MovementRange) + m_StartPos);
+		transform.position = (Vector3.ClampMagnitude(vTempDirection, MovementRange) + m_StartPos);
 
 	}
 	

@@ -10,8 +10,7 @@ public class RLCameraPivot : MonoBehaviour
 
     void Update()
     {
-        Vector3 pos = Vector3.zero;
-        pos = oRLBallControl.oCurrentBallBehaviour.tTransform.position;
+        Vector3 pos = oRLBallControl.oCurrentBallBehaviour.tTransform.position;
         // Closes deltaTime*speed of the remaining gap; Lerp clamps t at 1, snapping onto the ball.
         CameraObject.transform.position = Vector3.Lerp(CameraObject.transform.position, pos, Time.deltaTime * speed);
     }

@@ -20,7 +20,6 @@ public class SwapControlMethods : MonoBehaviour
 	public GameObject LeftPosition;
 	PlayerControl playerControl;
 	public Toggle oLeftHand;
-	bool temp;
 
 	// Use this for initialization
 	void Start () 

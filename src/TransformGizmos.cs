@@ -20,7 +20,7 @@ using UnityEngine;
 		public float Spread = 6;
 		public float SpreadArrows = 6;
 		
-		private Vector3 matScal = new Vector3(1,1,1);
+		private Vector3 matScal = Vector3.one;
 		
 		private Vector3 MouseDown = Vector3.zero;
 		private Vector3 Drag = Vector3.zero;

@@ -68,10 +68,8 @@ namespace UnityStandardAssets.CrossPlatformInput
 
 			if(BeingDragged)
 			{
-				Vector3 LocationInButtonJoy = Vector3.zero;
-
 				Joystick_Stick.transform.position = Input.mousePosition;
-				LocationInButtonJoy = Joystick_Stick.transform.position;
+				Vector3 LocationInButtonJoy = Joystick_Stick.transform.position;
 
 				UpdateVirtualAxes(LocationInButtonJoy);
 			}
