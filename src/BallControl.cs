@@ -446,7 +446,7 @@ public class BallControl : MonoBehaviour
             }
         }
         bool bTurtle = true;
-        for (int i = 0, shumar = oMetrics.MomentsCount(); i < shumar; i++)
+        for (int i = 0, iMomentsCount = oMetrics.MomentsCount(); i < iMomentsCount; i++)
         {
             if (oMetrics.GetMoment(i).vVelocity.magnitude > 12)
             {

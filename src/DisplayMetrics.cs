@@ -7,10 +7,10 @@ public class DisplayMetrics : MonoBehaviour {
     public Text MaxSpeedText;
     public Text AverageSpeedText;
     public GameObject BallControlObject;
-    BallControl BC;
+    BallControl oBallControl;
     // Use this for initialization
     void Start () {
-        BC = BallControlObject.GetComponent<BallControl>();
+        oBallControl = BallControlObject.GetComponent<BallControl>();
     }
 	
 	public void RefreshMetrics () {

@@ -283,29 +283,29 @@ public class ExternalFiles : MonoBehaviour {
 	{
 		// Line layout: 0 version, 1 user name, 2 achievements each followed by "{N}", 3 handedness
 		// as "True" or "False", 4 controls as an integer.
-		string[] sAchievementsCompleteString = new string[5];
-		sAchievementsCompleteString [0] = iExternalFilesVersion.ToString ();
-		sAchievementsCompleteString [1] = sUserName;
+		string[] sSettingsLines = new string[5];
+		sSettingsLines [0] = iExternalFilesVersion.ToString ();
+		sSettingsLines [1] = sUserName;
 		string sAchievements = string.Empty;
 		for (int i = 0; i < sAchievementsComplete.Count; i++) {
 			sAchievements += sAchievementsComplete[i] + "{N}";
 		}
-		sAchievementsCompleteString [2] = sAchievements; 
-		sAchievementsCompleteString [3] = bLeftHanded.ToString ();
-		sAchievementsCompleteString [4] = ((int)oSavedControls).ToString ();
-		WriteLinesToFile (sSettingsFilePath, sAchievementsCompleteString);
+		sSettingsLines [2] = sAchievements; 
+		sSettingsLines [3] = bLeftHanded.ToString ();
+		sSettingsLines [4] = ((int)oSavedControls).ToString ();
+		WriteLinesToFile (sSettingsFilePath, sSettingsLines);
 	}
 
 	void LoadSettings()
 	{
-		string[] sAchievementsCompleteString = ReadLinesFromFile (sSettingsFilePath);
-		if (sAchievementsCompleteString.Length > 0) {
-			iExternalFilesVersion = int.Parse (sAchievementsCompleteString [0]);
-			sUserName = sAchievementsCompleteString [1];
+		string[] sSettingsLines = ReadLinesFromFile (sSettingsFilePath);
+		if (sSettingsLines.Length > 0) {
+			iExternalFilesVersion = int.Parse (sSettingsLines [0]);
+			sUserName = sSettingsLines [1];
 
-			if(sAchievementsCompleteString[2].Length > 0)
+			if(sSettingsLines[2].Length > 0)
 			{
-				string[] sAchievements = Regex.Split(sAchievementsCompleteString[2], "{N}");
+				string[] sAchievements = Regex.Split(sSettingsLines[2], "{N}");
 				// The trailing "{N}" leaves an empty last piece, which is skipped.
 				for (int i = 0; i < sAchievements.Length; i++) {
 					if(sAchievements[i] != string.Empty)
@@ -314,9 +314,9 @@ public class ExternalFiles : MonoBehaviour {
 					}
 				}
 			}
-			bLeftHanded = bool.Parse(sAchievementsCompleteString[3]);
+			bLeftHanded = bool.Parse(sSettingsLines[3]);
 
-			oSavedControls = (VBRGlobal.Controls)int.Parse(sAchievementsCompleteString[4]);
+			oSavedControls = (VBRGlobal.Controls)int.Parse(sSettingsLines[4]);
 		}
 	}
 

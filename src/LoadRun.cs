@@ -71,9 +71,9 @@ public class LoadRun : MonoBehaviour
 
     public void PutBallAtEnd()
     {
-        Vector3 temp = vNewRuns[vNewRuns.Count - 1].oTinGoal.transform.position;
-        temp.y += 0.4f;
-        oRLBallControl.SpawnBall(temp);
+        Vector3 vBallPosition = vNewRuns[vNewRuns.Count - 1].oTinGoal.transform.position;
+        vBallPosition.y += 0.4f;
+        oRLBallControl.SpawnBall(vBallPosition);
     }
 
     public void StartNextRun()

@@ -40,12 +40,12 @@ public class MovementJoystick : MonoBehaviour ,IPointerDownHandler, IPointerUpHa
 	{
 		// Offset from the rest position as a fraction of MovementRange. OnDrag clamps it, so its
 		// magnitude is 0 to 1: a 100 px drag with range 100 gives 1.0.
-		Vector3 tempPosition = (m_StartPos-value)/MovementRange;
+		Vector3 vOffset = (m_StartPos-value)/MovementRange;
 
 
 		// Only near full deflection does speed ramp, by 0.5 per second from 2 towards 4, taking
 		// about 4 seconds. Any smaller push drops it back to 2.
-		if ( tempPosition.magnitude > 0.99f ) 
+		if ( vOffset.magnitude > 0.99f ) 
 		{
 			if(fMovementSpeed < fMovementSpeedMax) 
 			{
@@ -63,28 +63,28 @@ public class MovementJoystick : MonoBehaviour ,IPointerDownHandler, IPointerUpHa
 		switch(oCurrentPlaneAxis)
 		{
 		case VBRGlobal.PlaneAxis.XYf:
-			vNewMovement.x = GetJoystickMovement(tempPosition.x) * fTimeMultiplier;
-			vNewMovement.y = GetJoystickMovement(tempPosition.y) * fTimeMultiplier;
+			vNewMovement.x = GetJoystickMovement(vOffset.x) * fTimeMultiplier;
+			vNewMovement.y = GetJoystickMovement(vOffset.y) * fTimeMultiplier;
 			break;
 		case VBRGlobal.PlaneAxis.XYb:
-			vNewMovement.x = -1.0f * GetJoystickMovement(tempPosition.x) * fTimeMultiplier;
-			vNewMovement.y = GetJoystickMovement(tempPosition.y) * fTimeMultiplier;
+			vNewMovement.x = -1.0f * GetJoystickMovement(vOffset.x) * fTimeMultiplier;
+			vNewMovement.y = GetJoystickMovement(vOffset.y) * fTimeMultiplier;
 			break;
 		case VBRGlobal.PlaneAxis.ZXf:
-			vNewMovement.x = -1.0f * GetJoystickMovement(tempPosition.y) * fTimeMultiplier;
-			vNewMovement.z = GetJoystickMovement(tempPosition.x) * fTimeMultiplier;
+			vNewMovement.x = -1.0f * GetJoystickMovement(vOffset.y) * fTimeMultiplier;
+			vNewMovement.z = GetJoystickMovement(vOffset.x) * fTimeMultiplier;
 			break;
 		case VBRGlobal.PlaneAxis.ZXb:
-			vNewMovement.x = GetJoystickMovement(tempPosition.y) * fTimeMultiplier;
-			vNewMovement.z = GetJoystickMovement(tempPosition.x) * fTimeMultiplier;
+			vNewMovement.x = GetJoystickMovement(vOffset.y) * fTimeMultiplier;
+			vNewMovement.z = GetJoystickMovement(vOffset.x) * fTimeMultiplier;
 			break;
 		case VBRGlobal.PlaneAxis.YZf:
-			vNewMovement.y = GetJoystickMovement(tempPosition.y) * fTimeMultiplier;
-			vNewMovement.z = GetJoystickMovement(tempPosition.x) * fTimeMultiplier;
+			vNewMovement.y = GetJoystickMovement(vOffset.y) * fTimeMultiplier;
+			vNewMovement.z = GetJoystickMovement(vOffset.x) * fTimeMultiplier;
 			break;
 		case VBRGlobal.PlaneAxis.YZb:
-			vNewMovement.y = GetJoystickMovement(tempPosition.y) * fTimeMultiplier;
-			vNewMovement.z = -1.0f *  GetJoystickMovement(tempPosition.x) * fTimeMultiplier;
+			vNewMovement.y = GetJoystickMovement(vOffset.y) * fTimeMultiplier;
+			vNewMovement.z = -1.0f *  GetJoystickMovement(vOffset.x) * fTimeMultiplier;
 			break;
 		}
 

@@ -424,17 +424,17 @@ public class PieceControl : MonoBehaviour
 			// SnapToGrid still runs afterwards, with or without a match.
 			for(int i = 0; i < oCurrentSelectionSnappingUnits.oIntersectionTriggerScript.oCollidingObjects.Count; i++ )
 			{
-				Transform vTarget = oCurrentSelectionSnappingUnits.oIntersectionTriggerScript.oCollidingObjects[i].FindChild("Out");
+				Transform tTarget = oCurrentSelectionSnappingUnits.oIntersectionTriggerScript.oCollidingObjects[i].FindChild("Out");
 
 				//If not null then it means that it is currently snapped to a point and swinging is possible to here
-				if(vTarget != null)
+				if(tTarget != null)
 				{
-					tCurrentSelection.position = vTarget.position;
+					tCurrentSelection.position = tTarget.position;
 
 					//ignore for wheel and spool rotation for piston direction swing
-					if(!vTarget.parent.GetComponent<WaterWheelBehaviour>())
+					if(!tTarget.parent.GetComponent<WaterWheelBehaviour>())
 					{
-						tCurrentSelection.rotation = vTarget.rotation;
+						tCurrentSelection.rotation = tTarget.rotation;
 					}
 
 
@@ -474,12 +474,12 @@ public class PieceControl : MonoBehaviour
 		
 		// Saved for RotatePieceBack, which restores these angles as they are.
 		vTempOldAngles = tCurrentSelection.rotation.eulerAngles;
-		Vector3 temp = vTempOldAngles;
+		Vector3 vAngles = vTempOldAngles;
 		
-		temp.y = 90.0f + oCameraTransform.rotation.eulerAngles.y;
-		temp.x = 0;
-		temp.z = 0;
-		tCurrentSelection.eulerAngles  = temp;
+		vAngles.y = 90.0f + oCameraTransform.rotation.eulerAngles.y;
+		vAngles.x = 0;
+		vAngles.z = 0;
+		tCurrentSelection.eulerAngles  = vAngles;
 		
 	}
 	

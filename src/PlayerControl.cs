@@ -122,34 +122,34 @@ public class PlayerControl : MonoBehaviour
         if (oCurrentSavedRun.sSave == string.Empty)
         {
             //---------------Tin Goal Spawner Offset------------
-            float xPos = UnityEngine.Random.Range(-8, 8) * 0.5f;
-            float zPos = UnityEngine.Random.Range(-9, 8) * 0.5f;
+            float fGoalX = UnityEngine.Random.Range(-8, 8) * 0.5f;
+            float fGoalZ = UnityEngine.Random.Range(-9, 8) * 0.5f;
 
-            oTinGoalObject.transform.position = new Vector3(xPos, -5.5f, zPos);
+            oTinGoalObject.transform.position = new Vector3(fGoalX, -5.5f, fGoalZ);
 
             int safety = 20;
 
-            float tempX = 0;
-            float tempZ = 0;
+            float fDropperX = 0;
+            float fDropperZ = 0;
 
             do
             {
                 safety--;
-                tempX = UnityEngine.Random.Range(-8, 8) * 0.5f;
-                if (((Mathf.Floor(xPos) == xPos || Mathf.Floor(tempX) != tempX) &&
-                    (Mathf.Floor(xPos) != xPos || Mathf.Floor(tempX) == tempX)))
+                fDropperX = UnityEngine.Random.Range(-8, 8) * 0.5f;
+                if (((Mathf.Floor(fGoalX) == fGoalX || Mathf.Floor(fDropperX) != fDropperX) &&
+                    (Mathf.Floor(fGoalX) != fGoalX || Mathf.Floor(fDropperX) == fDropperX)))
                     break;
             } while (safety > 0);
             safety = 20;
             do
             {
-                tempZ = UnityEngine.Random.Range(-8, 8) * 0.5f;
-                if (((Mathf.Floor(zPos) == zPos || Mathf.Floor(tempZ) != tempZ) &&
-                    (Mathf.Floor(zPos) != zPos || Mathf.Floor(tempZ) == tempZ)))
+                fDropperZ = UnityEngine.Random.Range(-8, 8) * 0.5f;
+                if (((Mathf.Floor(fGoalZ) == fGoalZ || Mathf.Floor(fDropperZ) != fDropperZ) &&
+                    (Mathf.Floor(fGoalZ) != fGoalZ || Mathf.Floor(fDropperZ) == fDropperZ)))
                     break;
             } while (safety > 0);
 
-            oBallDropper.transform.position = new Vector3(tempX, 5.5f, tempZ);
+            oBallDropper.transform.position = new Vector3(fDropperX, 5.5f, fDropperZ);
 
         }
 
@@ -213,18 +213,18 @@ public class PlayerControl : MonoBehaviour
         else if (tGrid.childCount > 2)
         {
             // Get the last added piece.
-            Transform tTemp = tGrid.GetChild(tGrid.childCount - 1);
+            Transform tLastPiece = tGrid.GetChild(tGrid.childCount - 1);
 
-            vSpawnPos = tTemp.FindChild("Out").position;
-            qRot = tTemp.rotation;
+            vSpawnPos = tLastPiece.FindChild("Out").position;
+            qRot = tLastPiece.rotation;
         }
 
-        GameObject oTempPart = Instantiate(FindPiece(a_sName), vSpawnPos, qRot) as GameObject;
+        GameObject oNewPiece = Instantiate(FindPiece(a_sName), vSpawnPos, qRot) as GameObject;
 
-        oTempPart.name = a_sName;
-        oTempPart.transform.parent = tGrid;
+        oNewPiece.name = a_sName;
+        oNewPiece.transform.parent = tGrid;
 
-        oPieceControl.SetSelected(oTempPart.transform);
+        oPieceControl.SetSelected(oNewPiece.transform);
         oPieceControl.SnapSelectedToGrid();
     }
 
@@ -265,8 +265,8 @@ public class PlayerControl : MonoBehaviour
             return;
         }
 
-        string temp = Convert.ToBase64String(oScreenshot.TakeScreenshot());
-        oExternalFiles.Save(Save(), true, a_sRunName, oExternalFiles.sUserName, bRunComplete, temp);
+        string sScreenshot = Convert.ToBase64String(oScreenshot.TakeScreenshot());
+        oExternalFiles.Save(Save(), true, a_sRunName, oExternalFiles.sUserName, bRunComplete, sScreenshot);
     }
 
     void DestroyAllPieces()
