@@ -371,7 +371,7 @@ using UnityEngine;
 		
 		
 		#region Render GL
-		void DrawAxis(Vector3 axis, Vector3 vtx, Vector3 vty, float fct, float fct2, Color col){
+		void DrawAxis(Vector3 axis, Vector3 axisU, Vector3 axisV, float coneSize, float coneBase, Color col){
 			GL.Begin( GL.LINES );
 			GL.Color(col);
 			GL.Vertex3( 0, 0, 0 );
@@ -383,11 +383,11 @@ using UnityEngine;
 			// The steps are PI/10 wide and i runs from 0 to 30, which gives 31 fan triangles that
 			// wrap past a full circle.
 			for( int i = 0; i <= 30; ++i ) {
-				Vector3 vct = vtx * Mathf.Cos(Mathf.PI / 10f * i ) * fct * 2 + vty * Mathf.Sin(Mathf.PI / 10f * i ) * fct * 2 + axis * fct2;
-				GL.Vertex(vct);
+				Vector3 rimPoint = axisU * Mathf.Cos(Mathf.PI / 10f * i ) * coneSize * 2 + axisV * Mathf.Sin(Mathf.PI / 10f * i ) * coneSize * 2 + axis * coneBase;
+				GL.Vertex(rimPoint);
 				
-				vct = vtx * Mathf.Cos(Mathf.PI / 10f * ( i + 1 ) ) * fct * 2 + vty * Mathf.Sin(Mathf.PI / 10f * ( i + 1 ) ) * fct * 2 + axis * fct2;
-				GL.Vertex(vct);
+				rimPoint = axisU * Mathf.Cos(Mathf.PI / 10f * ( i + 1 ) ) * coneSize * 2 + axisV * Mathf.Sin(Mathf.PI / 10f * ( i + 1 ) ) * coneSize * 2 + axis * coneBase;
+				GL.Vertex(rimPoint);
 				
 				GL.Vertex(axis);
 			}
