@@ -189,7 +189,7 @@ public class BallBehaviour : MonoBehaviour
 			}
 
             Transform tCollisionEffect =
-                ( ( GameObject )GameObject.Instantiate(oCollisionPrefab, a_c.contacts[0].point, new Quaternion() ) ).transform;
+                GameObject.Instantiate(oCollisionPrefab, a_c.contacts[0].point, new Quaternion() ).transform;
             tCollisionEffect.LookAt(transform);
             tCollisionEffect.Rotate(new Vector3( 90, 0, 0 ) );
             // Stretches the effect in x and z by speed, e.g. speed 3 triples it and speed 0

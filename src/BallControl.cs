@@ -613,7 +613,7 @@ public class BallControl : MonoBehaviour
             bRunHasControl = true;
             oVelocityTimeGraph.gameObject.SetActive(true);
             oStartEndRunText.transform.parent.gameObject.SetActive(false);
-            GameObject oBall = (GameObject)Instantiate(BallPrefab, BallSpawner.transform.position, Quaternion.identity);
+            GameObject oBall = Instantiate(BallPrefab, BallSpawner.transform.position, Quaternion.identity);
             oCurrentBallBehaviour = oBall.GetComponent<BallBehaviour>();
             // The clock starts at -0.01, so the first sample lands at about time 0 after one fixed
             // step.

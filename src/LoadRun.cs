@@ -151,7 +151,7 @@ public class LoadRun : MonoBehaviour
                 qRotation = new Quaternion(0.0f, 0.0f, 0.0f, 0.0f);
 
                 //Create a holder for the grid using our two temporary vectors
-                Transform tGridHolder = (Instantiate(oGridPrefab, vPosition, qRotation) as GameObject).transform;
+                Transform tGridHolder = Instantiate(oGridPrefab, vPosition, qRotation).transform;
 
                 //Split global properties
                 string[] sGlobalSettings = Regex.Split(a_sSave, VBRGlobal.sGlobalDiv);

@@ -50,7 +50,7 @@ public class LoadSaves : MonoBehaviour
 
 		for (int i = 0; i < oFile.Count; i++)
 		{
-			GameObject newRun = (GameObject)Instantiate(oUISaveTemplate, Vector3.zero,new Quaternion());
+			GameObject newRun = Instantiate(oUISaveTemplate, Vector3.zero,new Quaternion());
 			newRun.transform.SetParent(tSaveHolder, false);
 			// Rows stack downwards; with 100-high rows the third one (i = 2) sits at y = -260.
 			newRun.transform.localPosition = new Vector3(0, 0 - (fSizeY + fGap)*i, 0);

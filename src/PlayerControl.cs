@@ -219,7 +219,7 @@ public class PlayerControl : MonoBehaviour
             qRot = tLastPiece.rotation;
         }
 
-        GameObject oNewPiece = Instantiate(FindPiece(a_sName), vSpawnPos, qRot) as GameObject;
+        GameObject oNewPiece = Instantiate(FindPiece(a_sName), vSpawnPos, qRot);
 
         oNewPiece.name = a_sName;
         oNewPiece.transform.parent = tGrid;

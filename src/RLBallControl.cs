@@ -264,7 +264,7 @@ public class RLBallControl : MonoBehaviour
 
     public void SpawnBall(Vector3 a_vPosition)
     {
-        GameObject oBall = (GameObject) Instantiate(BallPrefab, a_vPosition, Quaternion.identity);
+        GameObject oBall = Instantiate(BallPrefab, a_vPosition, Quaternion.identity);
         oCurrentBallBehaviour = oBall.GetComponent<BallBehaviour>();
         if(oKeepingTrackOfCameraTypeBetweenRuns != VBRGlobal.CameraType.Regular)
         {
