@@ -123,10 +123,8 @@ public class MovementJoystick : MonoBehaviour ,IPointerDownHandler, IPointerUpHa
 	{
 		Vector3 vTempDirection = Vector3.zero;
 		// Only screen x and y are used and truncated to whole pixels; z stays zero.
-		int iTempDirection = (int)(data.position.x - m_StartPos.x);
-		vTempDirection.x = iTempDirection;
-		iTempDirection = (int)(data.position.y - m_StartPos.y);
-		vTempDirection.y = iTempDirection;
+		vTempDirection.x = (int)(data.position.x - m_StartPos.x);
+		vTempDirection.y = (int)(data.position.y - m_StartPos.y);
 
 		
 		transform.position = (Vector3.ClampMagnitude(vTempDirection, MovementRange) + m_StartPos);

@@ -84,7 +84,7 @@ namespace UnityStandardAssets.CrossPlatformInput
 			delta /= MovementRange;
 
 			float fCurRotX = oMainCamera.transform.eulerAngles.x;
-			fCurRotX += delta.y*1*speed;
+			fCurRotX += delta.y*speed;
 
 			if(fCurRotX > 85 && fCurRotX < 180)
 			{
@@ -98,7 +98,7 @@ namespace UnityStandardAssets.CrossPlatformInput
 
 			// This is applied every frame while held, so the camera keeps turning at a rate set by
 			// the offset.
-			oMainCamera.transform.eulerAngles = new Vector3(fCurRotX, oMainCamera.transform.eulerAngles.y + -delta.x*-1*speed, oMainCamera.transform.eulerAngles.z);
+			oMainCamera.transform.eulerAngles = new Vector3(fCurRotX, oMainCamera.transform.eulerAngles.y + delta.x*speed, oMainCamera.transform.eulerAngles.z);
 	   }
     }
 }
