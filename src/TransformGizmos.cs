@@ -210,10 +210,10 @@ using UnityEngine;
 			
 			//Handle X Y
 			rayDistance = 0f;
-			Ray Ray1 =  Camera.main.ScreenPointToRay(Input.mousePosition);
+			Ray rayXY =  Camera.main.ScreenPointToRay(Input.mousePosition);
 			
-			planeXY.Raycast(Ray1, out rayDistance);
-			planePos = Ray1.GetPoint(rayDistance);
+			planeXY.Raycast(rayXY, out rayDistance);
+			planePos = rayXY.GetPoint(rayDistance);
 			planePos = rotationMatrix.inverse.MultiplyPoint(planePos);
 			
 			
@@ -278,11 +278,11 @@ using UnityEngine;
 			
 			//Handle Y Z
 			rayDistance = 0f;
-			Ray Ray2 =  Camera.main.ScreenPointToRay(Input.mousePosition);
+			Ray rayYZ =  Camera.main.ScreenPointToRay(Input.mousePosition);
 			
 			//Update the working tool
-			planeYZ.Raycast(Ray2, out rayDistance);
-			planePos = Ray2.GetPoint(rayDistance);
+			planeYZ.Raycast(rayYZ, out rayDistance);
+			planePos = rayYZ.GetPoint(rayDistance);
 			planePos = rotationMatrix.inverse.MultiplyPoint(planePos);
 			
 			//Check to make sure the user has selected the correct line
